@@ -1,0 +1,12 @@
+namespace RefitInternalGenerated
+{
+    using System;
+
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Struct | AttributeTargets.Enum | AttributeTargets.Constructor | AttributeTargets.Method | AttributeTargets.Property | AttributeTargets.Field | AttributeTargets.Event | AttributeTargets.Interface | AttributeTargets.Delegate)]
+    internal sealed class PreserveAttribute : Attribute
+    {
+        public bool AllMembers;
+
+        public bool Conditional;
+    }
+}

@@ -1,0 +1,11 @@
+namespace Peltetix.Plugin.VersionManager.Core
+{
+    using System.Net.Http;
+
+    public class RestServiceHelper
+    {
+        public RestServiceHelper()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Peltetix.Plugins.Dialogs.Core.Configs
+{
+    /// <summary>
+    /// Has no members; toasts take length and style as arguments instead.
+    /// </summary>
+    public class ToastConfig
+    {
+    }
+}

@@ -1,0 +1,53 @@
+using Torrorex.Shared.Models.Account;
+using System;
+using System.Linq;
+using System.Text;
+
+namespace Torrorex.Shared.Helpers
+{
+    /// <summary>
+    /// String Extensions
+    /// </summary>
+    public static class StringExts
+    {
+        /// <summary>
+        /// Replaces Arabic variations of Yeh and Kaf with their Persian forms.
+        /// </summary>
+        /// <param name="input">Input string</param>
+        /// <returns>String</returns>
+        public static string ApplyPersianYeKe(this string input)
+        {
+            return input.Replace("ى", "ی").Replace("ي", "ی").Replace("ك", "ک").Replace("\u200C", "\u200C");
+        }
+        public static string StripMadahiTitle(string title, string madahName)
+        {
+            // Titles without a hyphen, empty titles and blank names come back unchanged.
+            if (string.IsNullOrEmpty(title) || title.Split('-').Length <= 1 || string.IsNullOrWhiteSpace(madahName)) return title;
+            var str = new StringBuilder();
+            var arr = title.Split('-');
+            // Only the last word of the performer's name is compared, after both sides are
+            // normalised, so Arabic and Persian letter forms still match.
+            if (arr[0].ApplyPersianYeKe().Contains(madahName.Split(' ').Last().ApplyPersianYeKe()))
+            {
+                for (int i = 1; i < arr.Length; i++)
+                {
+                    // Each remaining segment is trimmed and rejoined with a bare hyphen, so "X - A
+                    // - B" becomes "A-B".
+                    str.Append(arr[i].Trim());
+                    if (i < arr.Length - 1)
+                    {
+                            str.Append("-");
+                    }
+                }
+                // If no segment follows the name, this returns an empty string.
+                return str.ToString();
+            }
+            return title;
+        }
+        public static string FillUrlSpaces(string value)
+        {
+            // Only spaces are encoded; every other character passes through unchanged.
+            return value.Replace(" ","%20");
+        }
+    }
+}

@@ -1,0 +1,16 @@
+namespace Syberex.Core.Annotations
+{
+	using System;
+	/// <summary>
+	/// Indicates that the marked element can have a null value.
+	/// </summary>
+	[AttributeUsage(AttributeTargets.Method |
+					AttributeTargets.Property |
+					AttributeTargets.Field |
+					AttributeTargets.Event |
+					AttributeTargets.Delegate |
+					AttributeTargets.Parameter)]
+	public sealed class CanBeNullAttribute : Attribute
+	{
+	}
+}

@@ -1,0 +1,10 @@
+namespace Syberex.Core.PModels
+{
+    public enum AudioTrackState
+    {
+        Playing,
+        Paused,
+        Loading,
+        Stoped
+    }
+}

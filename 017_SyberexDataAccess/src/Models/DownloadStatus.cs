@@ -1,0 +1,16 @@
+namespace Syberex.DataAccess.Models
+{
+    /// <summary>
+    /// Values are implicit from zero, so NotDownloaded is the default of an unset field.
+    /// </summary>
+    public enum DownloadStatus
+    {
+        NotDownloaded,
+        Pending,
+        Running,
+        Paused,
+        Failed,
+        Completed,
+        Indeterminate
+    }
+}

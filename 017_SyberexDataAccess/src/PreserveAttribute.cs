@@ -1,0 +1,9 @@
+namespace Syberex.DataAccess
+{
+    using System;
+
+    // ReSharper disable once InconsistentNaming
+    public class PreserveAttribute : Attribute
+    {
+    }
+}

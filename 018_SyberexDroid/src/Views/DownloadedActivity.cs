@@ -1,0 +1,51 @@
+using Android.App;
+using Android.Content;
+using Android.Content.PM;
+using Android.OS;
+using Android.Support.V4.View;
+using Android.Support.V7.Widget;
+using Android.Support.V7.Widget.Helper;
+using Android.Views;
+using Android.Widget;
+using MvvmCross.Binding.BindingContext;
+using MvvmCross.Droid.Support.V7.RecyclerView;
+using MvvmCross.Droid.Views;
+using Syberex.Common;
+using Syberex.Core.Messaging.Messages;
+using Syberex.Core.ViewModels;
+using Peltetix.Persian;
+
+namespace Syberex.Droid.Views
+{
+	[Activity(Label = "دانلودها", ScreenOrientation = ScreenOrientation.Portrait)]
+	public class DownloadedActivity : PlayerOwnerView<DownloadedViewModel> 
+	{
+    public DownloadedActivity()
+		{
+			
+		}
+
+		protected override void OnCreate(Bundle bundle)
+		{
+			// base.OnCreate sets the content view, so the recycler view can only be found after
+			// it.
+			base.OnCreate(bundle);
+			var recyclerView = FindViewById<MvxRecyclerView>(Resource.Id.recyclerView);
+			recyclerView.SetItemAnimator(new DefaultItemAnimator());
+			// A fixed size lets item changes skip relaying out the whole recycler view.
+			recyclerView.HasFixedSize = true;
+		}
+
+		protected override int GetContentResourceId()
+		{
+			return Resource.Layout.DownloadedLayout;
+		}
+
+
+
+		protected override void OnStop()
+		{
+			base.OnStop();
+		}
+	}
+}
