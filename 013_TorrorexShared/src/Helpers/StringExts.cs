@@ -19,7 +19,7 @@ namespace Torrorex.Shared.Helpers
         {
             return input.Replace("ى", "ی").Replace("ي", "ی").Replace("ك", "ک").Replace("\u200C", "\u200C");
         }
-        public static string StripMadahiTitle(string title, string madahName)
+        public static string StripMadahiTitle(this string title, string madahName)
         {
             // Titles without a hyphen, empty titles and blank names come back unchanged.
             if (string.IsNullOrEmpty(title) || title.Split('-').Length <= 1 || string.IsNullOrWhiteSpace(madahName)) return title;
@@ -44,7 +44,7 @@ namespace Torrorex.Shared.Helpers
             }
             return title;
         }
-        public static string FillUrlSpaces(string value)
+        public static string FillUrlSpaces(this string value)
         {
             // Only spaces are encoded; every other character passes through unchanged.
             return value.Replace(" ","%20");
