@@ -44,3 +44,43 @@ namespace Zakeran.Tests
         }
     }
 }
+
+namespace Zakeran.Tests
+{
+    using System;
+    using System.Threading.Tasks;
+
+    /// <summary>
+    /// The back end's stand-in, started once for the test run; the app's clients reach it through
+    /// the ZAKERAN_SERVER setting, and the device's data folder is a fresh temporary one.
+    /// </summary>
+    public static class TestServer
+    {
+        private static readonly Lazy<Zakeran.StandInServer.StandInServer> Server = new Lazy<Zakeran.StandInServer.StandInServer>(() =>
+        {
+            var server = Zakeran.StandInServer.StandInServer.StartAsync().GetAwaiter().GetResult();
+            Environment.SetEnvironmentVariable("ZAKERAN_SERVER", server.Address);
+            Environment.SetEnvironmentVariable("ANDROID_DATA", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "zakeran-tests", Guid.NewGuid().ToString("N")));
+            return server;
+        });
+
+        public static Zakeran.StandInServer.Store Store => Server.Value.Store;
+
+        public static string Address => Server.Value.Address;
+
+        /// <summary>Points the app's clients at another address for the duration of the returned scope.</summary>
+        public static IDisposable Redirect(string address)
+        {
+            var before = Address;
+            Environment.SetEnvironmentVariable("ZAKERAN_SERVER", address);
+            return new Scope(() => Environment.SetEnvironmentVariable("ZAKERAN_SERVER", before));
+        }
+
+        private sealed class Scope : IDisposable
+        {
+            private readonly Action _end;
+            public Scope(Action end) { _end = end; }
+            public void Dispose() => _end();
+        }
+    }
+}

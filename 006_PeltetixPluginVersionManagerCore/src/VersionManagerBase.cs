@@ -129,7 +129,7 @@ namespace Peltetix.Plugin.VersionManager.Core
             _restService = Refit.RestService.For<IVersionManagerApi>(new System.Net.Http.HttpClient(new ModernHttpClient.NativeMessageHandler())
             {
                 BaseAddress = new Uri(baseUrl)
-            });
+            }, new Refit.RefitSettings(new Refit.NewtonsoftJsonContentSerializer()));
         }
 
         protected abstract Task<bool> CheckAndRequestPermissionIfNeeded();
@@ -199,7 +199,7 @@ namespace Peltetix.Plugin.VersionManager.Core
 
             await this.DownloadManager.InitialingTask;
 
-            IDownloadFile download = !string.IsNullOrEmpty(versionInfo.DownloadUrl) ? this.DownloadManager.Queue.FirstOrDefault(x => x.Url.Equals(versionInfo.DownloadUrl)) : null;
+            IDownloadFile download = !string.IsNullOrEmpty(versionInfo.DownloadUrl) ? this.DownloadManager.Queue.FirstOrDefault(x => x.DownloadUrl.Equals(versionInfo.DownloadUrl)) : null;
 
             if (versionInfo.IsUpdated)
             {
@@ -211,9 +211,9 @@ namespace Peltetix.Plugin.VersionManager.Core
                 if (download != null)
                 {
                     // pending or running
-                    if (download.Status == DownloadStatus.Pending || download.Status == DownloadStatus.Running)
+                    if (download.Status == DownloadStatus.Enqueue || download.Status == DownloadStatus.Started)
                         await this.ShowAndHandleDownloadProgress(download);
-                    else if (download.Status == DownloadStatus.Complete && download.Exists())
+                    else if (download.Status == DownloadStatus.Downloaded && download.Exists())
                         this.InstallAppUpdate(download.DestinationUrl);
                     else
                     {

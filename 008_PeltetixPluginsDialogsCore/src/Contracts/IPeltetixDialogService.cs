@@ -28,7 +28,7 @@ namespace Peltetix.Plugins.Dialogs.Core.Contracts
         /// </summary>
         void ShowToast(string message, ToastLenght lenght,PeltetixDialogStyles style);
 
-        void ShowSnakBar(string message, ToastLenght lenght, PeltetixDialogStyles style);
+        void ShowSnackBar(string message, ToastLenght lenght, PeltetixDialogStyles style = PeltetixDialogStyles.Info);
 
         Task<PeltetixDialogResponse> ShowPromptDialog(string message, PromptConfig config);
 

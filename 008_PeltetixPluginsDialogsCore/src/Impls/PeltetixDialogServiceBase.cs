@@ -16,7 +16,7 @@ namespace Peltetix.Plugins.Dialogs.Core.Impls
 
         public abstract void ShowToast(string message, ToastLenght lenght, PeltetixDialogStyles style);
 
-        public abstract void ShowSnakBar(string message, ToastLenght lenght, PeltetixDialogStyles style);
+        public abstract void ShowSnackBar(string message, ToastLenght lenght, PeltetixDialogStyles style = PeltetixDialogStyles.Info);
 
         /// <summary>
         /// Repeats the interface's default label and style; a call through this base type uses

@@ -1,4 +1,3 @@
-using Torrorex.Shared.Annotations;
 
 namespace Torrorex.Shared.Api.Models
 {

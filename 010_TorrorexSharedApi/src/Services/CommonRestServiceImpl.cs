@@ -25,7 +25,7 @@ namespace Torrorex.Shared.Api.Services
             _commonRestService = RestService.For<ICommonApi>(new HttpClient(new NativeMessageHandler())
             {
                 BaseAddress = new Uri(apiBaseUrl)
-            });
+            }, new RefitSettings(new NewtonsoftJsonContentSerializer()));
         }
 
         public async Task<DateTime> GetServerPreferedDateTime()

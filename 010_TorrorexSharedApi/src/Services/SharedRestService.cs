@@ -30,7 +30,7 @@ namespace Torrorex.Shared.Api.Services
 			_accountRestService = RestService.For<IAccountApi>(new HttpClient(new NativeMessageHandler())
 			{
 				BaseAddress = new System.Uri(apiBaseUrl)
-			});
+			}, new RefitSettings(new NewtonsoftJsonContentSerializer()));
 		}
 		
 		/// <summary>

@@ -50,7 +50,7 @@ namespace Torrorex.Shared.Api.Services
             _reportingRestService = RestService.For<IReportingApi>(new HttpClient(new NativeMessageHandler())
             {
                 BaseAddress = new Uri(_globals.ApiUrlBase)
-            });
+            }, new RefitSettings(new NewtonsoftJsonContentSerializer()));
         }
 
 		/// <summary>

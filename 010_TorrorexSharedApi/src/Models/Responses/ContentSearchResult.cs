@@ -2,7 +2,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using Newtonsoft.Json;
-using Torrorex.Shared.Annotations;
 
 namespace Torrorex.Shared.Api.Models.Responses
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using Torrorex.Shared.Annotations;
 
 namespace Torrorex.Shared.Api.Models.Responses
 {
