@@ -84,3 +84,100 @@ namespace Zakeran.Tests
         }
     }
 }
+
+namespace Zakeran.Tests
+{
+    using System;
+    using System.Collections.Generic;
+    using System.IO;
+    using System.Threading.Tasks;
+    using MvvmCross.Platform;
+    using MvvmCross.Plugins.Messenger;
+    using MvvmCross.Plugins.Sqlite;
+    using Peltetix.Plugins.Dialogs.Core.Configs;
+    using Peltetix.Plugins.Dialogs.Core.Contracts;
+    using Peltetix.Plugins.Dialogs.Core.Enums;
+    using Peltetix.Plugins.Dialogs.Core.Responses;
+    using Syberex.DataAccess;
+
+    /// <summary>Databases in a folder of the test's own, the catalogue copied there from the app's assets.</summary>
+    public class TestDatabases : MvxSqliteConnectionFactoryBase
+    {
+        public TestDatabases(string folder)
+        {
+            Folder = folder;
+            Directory.CreateDirectory(folder);
+        }
+
+        public string Folder { get; }
+
+        public override string GetPlattformDatabasePath(string databaseName) => Path.Combine(Folder, databaseName);
+    }
+
+    public class TestDataService : SqliteDataService
+    {
+        public TestDataService(Peltetix.Cross.Shared.Contracts.IPeltetixAppGlobals globals) : base(globals)
+        {
+        }
+
+        protected override bool EnsureDbExtractedToDisk(string fileName)
+        {
+            var target = Mvx.Resolve<IMvxSqliteConnectionFactory>() is TestDatabases databases ? Path.Combine(databases.Folder, fileName) : fileName;
+            if (!File.Exists(target))
+                File.Copy(Path.Combine(AppContext.BaseDirectory, "Assets", fileName), target);
+            return true;
+        }
+    }
+
+    /// <summary>A person at the dialogs: each dialog takes the next scripted answer and is recorded.</summary>
+    public class ScriptedDialogs : IPeltetixDialogService
+    {
+        private readonly Queue<Func<PeltetixDialogResponse>> _answers = new Queue<Func<PeltetixDialogResponse>>();
+        public List<string> Shown { get; } = new List<string>();
+
+        public ScriptedDialogs Answer(DialogActions action, string input = null) => Answer(action, () => input);
+
+        /// <summary>The input is read when the dialog shows, as a person reads what has arrived by then.</summary>
+        public ScriptedDialogs Answer(DialogActions action, Func<string> input)
+        {
+            _answers.Enqueue(() => new PeltetixDialogResponse { SelectedAction = action, Input = input() });
+            return this;
+        }
+
+        private Task<PeltetixDialogResponse> Next(string text)
+        {
+            Shown.Add(text);
+            return Task.FromResult(_answers.Count > 0 ? _answers.Dequeue()() : new PeltetixDialogResponse { SelectedAction = DialogActions.Negative });
+        }
+
+        public Task ShowMessageDialog(string title, string message, string positiveActionText = "تایید", PeltetixDialogStyles style = PeltetixDialogStyles.Info)
+        {
+            Shown.Add(title + ": " + message);
+            return Task.CompletedTask;
+        }
+
+        public Task<PeltetixDialogResponse> ShowConfirmDialog(string title, string message, ConfirmConfig config) => Next(title + ": " + message);
+        public Task<PeltetixDialogResponse> ShowListPreferenceDialog(string title, string message, string[] list, int selectedItemPosition, ListPrefConfig config) => Next(title);
+        public void ShowToast(string message, ToastLenght lenght, PeltetixDialogStyles style) => Shown.Add(message);
+        public void ShowSnackBar(string message, ToastLenght lenght, PeltetixDialogStyles style = PeltetixDialogStyles.Info) => Shown.Add(message);
+        public Task<PeltetixDialogResponse> ShowPromptDialog(string message, PromptConfig config) => Next(message);
+        public Task<PeltetixDialogResponse> ShowProgressDialog(ProgressConfig config, Progress<int> progress) => Next(config.Titile);
+    }
+
+    public static class TestData
+    {
+        /// <summary>The container as the app leaves it for data access: values, messenger, databases, dialogs.</summary>
+        public static ScriptedDialogs Reset()
+        {
+            TestServer.Address.ToString();
+            var values = TestIoC.Reset();
+            Akavache.BlobCache.LocalMachine = new Akavache.InMemoryBlobCache();
+            Akavache.BlobCache.Secure = new Akavache.InMemoryBlobCache();
+            Mvx.RegisterSingleton<IMvxMessenger>(new MvxMessengerHub());
+            Mvx.RegisterSingleton<IMvxSqliteConnectionFactory>(new TestDatabases(values.DatabasesPathBase));
+            var dialogs = new ScriptedDialogs();
+            Mvx.RegisterSingleton<IPeltetixDialogService>(dialogs);
+            return dialogs;
+        }
+    }
+}

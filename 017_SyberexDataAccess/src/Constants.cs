@@ -7,6 +7,10 @@ namespace Syberex.DataAccess
         /// compile-time constants.
         /// </summary>
         public const int MadahParentId = 2859;
+        /// <summary>
+        /// This app's id on the shared web API.
+        /// </summary>
+        public const int AppId = 3;
         public const string SmsNumber ="30001234";
         public const int AllContentsKey = 0;
         /// <summary>

@@ -5,5 +5,6 @@ namespace Syberex.DataAccess
     // ReSharper disable once InconsistentNaming
     public class PreserveAttribute : Attribute
     {
+        public bool AllMembers;
     }
 }

@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Text;
+using Torrorex.Shared.Helpers;
 
 namespace Syberex.DataAccess.Helpers
 {

@@ -1,7 +1,7 @@
 using System;
 using Android.Runtime;
 using MvvmCross.Core.ViewModels;
-using SQLite.Net.Attributes;
+using SQLite;
 
 namespace Syberex.DataAccess.Models
 { 

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using Android.Runtime;
 using Torrorex.DataAccess.Models;
-using SQLite.Net.Attributes;
+using SQLite;
 using Syberex.DataAccess.Annotations;
 
 namespace Syberex.DataAccess.Models

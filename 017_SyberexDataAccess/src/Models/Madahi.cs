@@ -13,7 +13,7 @@ namespace Syberex.DataAccess.Models
         /// <summary>
         /// Id is not auto-incremented here, so inserts must supply a unique value.
         /// </summary>
-        [SQLite.Net.Attributes.PrimaryKey]
+        [SQLite.PrimaryKey]
         public int Id { get; set; }
 
         public string Title { get; set; }

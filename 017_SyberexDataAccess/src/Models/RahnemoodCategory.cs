@@ -1,4 +1,4 @@
-using SQLite.Net.Attributes;
+using SQLite;
 using Android.Runtime;
 
 namespace Syberex.DataAccess.Models

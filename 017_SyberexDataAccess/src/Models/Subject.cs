@@ -1,5 +1,5 @@
 using Android.Runtime;
-using SQLite.Net.Attributes;
+using SQLite;
 using Syberex.DataAccess.Enums;
 
 namespace Syberex.DataAccess.Models
