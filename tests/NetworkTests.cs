@@ -8,8 +8,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Akavache;
 using ModernHttpClient;
-using Peltetix.Plugin.DownloadManager.Core.Abstractions;
-using Peltetix.Plugin.VersionManager.Core;
 using Plugin.Connectivity;
 using Refit;
 using Torrorex.DataAccess.Models;
@@ -124,28 +122,10 @@ namespace Zakeran.Tests
             }
         }
 
-        private class VersionManager : VersionManagerBase
-        {
-            public VersionManager() : base("https://api.selneto.example", 3, null)
-            {
-            }
-
-            public int VersionCode { get; set; }
-            public override string GetCurrentVersionName() => "2.0";
-            protected override int GetCurrentVersionCode() => VersionCode;
-            protected override Task<bool> CheckAndRequestPermissionIfNeeded() => throw new NotSupportedException();
-            protected override void InstallAppUpdate(string filePath) => throw new NotSupportedException();
-            protected override bool CheckIfFileExists(string filePath) => throw new NotSupportedException();
-            protected override string GetAppName() => throw new NotSupportedException();
-            protected override string GetDownloadDirectory() => throw new NotSupportedException();
-            protected override void DoStartDownload(IDownloadFile downloadFile) => throw new NotSupportedException();
-            protected override string GetPackageName() => throw new NotSupportedException();
-        }
-
         [Fact]
         public async Task VersionCheckComparesTheInstalledBuildWithTheServersNewest()
         {
-            var manager = new VersionManager { VersionCode = 12 };
+            var manager = new TestVersionManager { VersionCode = 12 };
             var info = await manager.CheckVersion();
             Assert.False(info.IsUpdated);
             Assert.Equal("2.0", info.CurrentVersionName);

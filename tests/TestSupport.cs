@@ -134,6 +134,7 @@ namespace Zakeran.Tests
     {
         private readonly Queue<Func<PeltetixDialogResponse>> _answers = new Queue<Func<PeltetixDialogResponse>>();
         public List<string> Shown { get; } = new List<string>();
+        public DialogContextLayout ContextLayout { get; set; }
 
         public ScriptedDialogs Answer(DialogActions action, string input = null) => Answer(action, () => input);
 
@@ -178,6 +179,124 @@ namespace Zakeran.Tests
             var dialogs = new ScriptedDialogs();
             Mvx.RegisterSingleton<IPeltetixDialogService>(dialogs);
             return dialogs;
+        }
+    }
+}
+
+namespace Zakeran.Tests
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Collections.ObjectModel;
+    using System.Linq;
+    using System.Threading.Tasks;
+    using InAppBilling.Core;
+    using InAppBilling.Core.Abstracts;
+    using MvvmCross.Core.ViewModels;
+    using MvvmCross.Core.Views;
+    using MvvmCross.Platform;
+    using Peltetix.Plugin.DownloadManager.Core.Abstractions;
+    using Peltetix.Plugin.VersionManager.Core;
+    using Peltetix.Plugin.VersionManager.Core.Contracts;
+    using Syberex.DataAccess;
+    using Torrorex.Shared.Api.Services.Contracts;
+
+    /// <summary>Where the view models' navigation goes: each request and hint, in order.</summary>
+    public class RecordingDispatcher : IMvxViewDispatcher
+    {
+        public List<MvxViewModelRequest> Requests { get; } = new List<MvxViewModelRequest>();
+        public List<MvxPresentationHint> Hints { get; } = new List<MvxPresentationHint>();
+
+        public bool ShowViewModel(MvxViewModelRequest request)
+        {
+            Requests.Add(request);
+            return true;
+        }
+
+        public bool ChangePresentation(MvxPresentationHint hint)
+        {
+            Hints.Add(hint);
+            return true;
+        }
+
+        public Type LastShown => Requests.LastOrDefault()?.ViewModelType;
+    }
+
+    /// <summary>The store as a test sees it: nothing bought unless the test buys it.</summary>
+    public class TestStore : IBillingService
+    {
+        public static TestStore Instance { get; } = new TestStore();
+
+        public ObservableCollection<Purchase> Purchases { get; } = new ObservableCollection<Purchase>();
+        public event EventHandler<PurchasedEventArgs> Purchased;
+        public Task InitializeAsync() => Task.CompletedTask;
+        public Task<bool> EnsureConnectedAsync() => Task.FromResult(true);
+        public Task PurchaseProductAsync(Product product) => throw new InvalidOperationException("not paid");
+        public Task<bool> ReloadPurchasedProductsAsync() => Task.FromResult(Purchases.Any());
+
+        public void Buy(string productId)
+        {
+            var purchase = new Purchase { ProductId = productId, PurchaseToken = "token" };
+            Purchases.Add(purchase);
+            Purchased?.Invoke(this, new PurchasedEventArgs(purchase));
+        }
+    }
+
+    public class TestVersionManager : VersionManagerBase
+    {
+        public TestVersionManager() : base("https://api.selneto.example", 3, null)
+        {
+        }
+
+        public int VersionCode { get; set; } = 12;
+        public override string GetCurrentVersionName() => "2.0";
+        protected override int GetCurrentVersionCode() => VersionCode;
+        protected override Task<bool> CheckAndRequestPermissionIfNeeded() => throw new NotSupportedException();
+        protected override void InstallAppUpdate(string filePath) => throw new NotSupportedException();
+        protected override bool CheckIfFileExists(string filePath) => throw new NotSupportedException();
+        protected override string GetAppName() => throw new NotSupportedException();
+        protected override string GetDownloadDirectory() => throw new NotSupportedException();
+        protected override void DoStartDownload(IDownloadFile downloadFile) => throw new NotSupportedException();
+        protected override string GetPackageName() => throw new NotSupportedException();
+    }
+
+    /// <summary>The core app as its platform setup joins it, with navigation recorded.</summary>
+    public class TestApp
+    {
+        public TestApp(TestZakeranValues values = null)
+        {
+            Dialogs = TestData.Reset();
+            if (values != null)
+            {
+                Mvx.RegisterSingleton<Syberex.Common.IAppSpecificValues>(values);
+                Mvx.RegisterSingleton<Peltetix.Cross.Shared.Contracts.IPeltetixAppGlobals>(values);
+            }
+            Mvx.RegisterSingleton<IMvxViewDispatcher>(Dispatcher);
+            Mvx.RegisterSingleton<IVersionManager>(new TestVersionManager());
+            Mvx.RegisterSingleton<IDataService>(new TestDataService(Mvx.Resolve<Peltetix.Cross.Shared.Contracts.IPeltetixAppGlobals>()));
+            TestStore.Instance.Purchases.Clear();
+            Mvx.RegisterSingleton<IBillingService>(TestStore.Instance);
+            new Syberex.Core.App().Initialize();
+            Mvx.RegisterSingleton<ILicenseManager>(() => new BaseLicenseManager(Mvx.Resolve<ICommonRestService>(),
+                Mvx.Resolve<ITorrorexReportingRestService>(), "test-device", 7));
+        }
+
+        public ScriptedDialogs Dialogs { get; }
+        public RecordingDispatcher Dispatcher { get; } = new RecordingDispatcher();
+
+        public T Load<T>(object parameters = null) where T : IMvxViewModel
+            => (T)new MvxViewModelLoader().LoadViewModel(new MvxViewModelRequest(typeof(T),
+                new MvxBundle(parameters.ToSimplePropertyDictionary()), null, null), null);
+    }
+
+    public static class Eventually
+    {
+        /// <summary>Waits up to ten seconds for work the app has left running to bring the condition about.</summary>
+        public static async Task True(Func<bool> condition)
+        {
+            for (var i = 0; i < 200 && !condition(); i++)
+                await Task.Delay(50);
+            Xunit.Assert.True(condition());
         }
     }
 }

@@ -17,5 +17,10 @@ namespace Torrorex.DataAccess.Models
         /// نام گروه
         /// </summary>
         string Name { get; set; }
+
+        /// <summary>
+        /// رنگ اصلی تصویر گروه
+        /// </summary>
+        string ExtractedColor { get; set; }
     }
 }

@@ -3,8 +3,8 @@ namespace Syberex.Core
     using System.Reactive.Concurrency;
     using MvvmCross.Core.ViewModels;
     using MvvmCross.Platform;
-    using Torrorex.Shared.Api.Services;
-    using Torrorex.Shared.Api.Services.Contracts;
+    using global::Torrorex.Shared.Api.Services;
+    using global::Torrorex.Shared.Api.Services.Contracts;
     using Syberex.DataAccess;
     using Syberex.DataAccess.Api;
     using Syberex.Core.Helpers;
@@ -37,7 +37,7 @@ namespace Syberex.Core
         {
             // On the Windows platform the app opens on MainViewModel; every other platform opens
             // on MadahanViewModel.
-            if (Mvx.Resolve<Peltetix.Cross.Shared.Contracts.IPeltetixAppGlobals>().Platform == Peltetix.Cross.Shared.Enums.Platforms.ApplicationWindows)
+            if (Mvx.Resolve<Peltetix.Cross.Shared.Contracts.IPeltetixAppGlobals>().Platform == Peltetix.Cross.Shared.Enums.Platforms.Windows)
             {
 
                 this.ShowViewModel<ViewModels.MainViewModel>();

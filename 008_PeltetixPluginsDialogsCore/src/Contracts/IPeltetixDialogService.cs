@@ -9,6 +9,11 @@ namespace Peltetix.Plugins.Dialogs.Core.Contracts
     public interface IPeltetixDialogService
     {
         /// <summary>
+        /// How the dialogs shown from now on fill the screen.
+        /// </summary>
+        DialogContextLayout ContextLayout { get; set; }
+
+        /// <summary>
         /// A call through this interface defaults to the Persian confirm label and Info style.
         /// </summary>
         Task ShowMessageDialog(string title, string message, string positiveActionText = "تایید",

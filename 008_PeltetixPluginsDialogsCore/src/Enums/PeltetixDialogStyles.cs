@@ -8,6 +8,14 @@ namespace Peltetix.Plugins.Dialogs.Core.Enums
         Info,
         Warning,
         Error,
-        Success
+        Success,
+        /// <summary>
+        /// Styles of the app's later dialogs and snack bars: a plain dialog, one with only a decline
+        /// button, and the notices that the connection was lost and restored.
+        /// </summary>
+        Flat,
+        DeclineOnly,
+        INTERNET_OFF,
+        INTERNET_ON
     }
 }

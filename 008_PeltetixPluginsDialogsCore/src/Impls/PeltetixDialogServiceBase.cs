@@ -12,6 +12,8 @@ namespace Peltetix.Plugins.Dialogs.Core.Impls
     /// </summary>
     public abstract class PeltetixDialogServiceBase : IPeltetixDialogService
     {
+        public DialogContextLayout ContextLayout { get; set; }
+
         public abstract Task<PeltetixDialogResponse> ShowConfirmDialog(string title, string message, ConfirmConfig config);
 
         public abstract void ShowToast(string message, ToastLenght lenght, PeltetixDialogStyles style);

@@ -20,7 +20,7 @@ namespace Syberex.Core.Converters
                 case DownloadStatus.Failed:
                     buildString = "خطا";
                     break;
-                case DownloadStatus.Unknown:
+                case DownloadStatus.Indeterminate:
                     buildString = "نامشخص";
                     break;
                 case DownloadStatus.NotDownloaded:

@@ -1,8 +1,8 @@
 namespace Syberex.Core.PModels
 {
     using MvvmCross.Core.ViewModels;
-    using Torrorex.Cross.Core.PModels;
-    using Torrorex.DataAccess.Models;
+    using global::Torrorex.Cross.Core.PModels;
+    using global::Torrorex.DataAccess.Models;
     using Syberex.DataAccess.Models;
     using Syberex.Common;
     using MvvmCross.Platform.WeakSubscription;
@@ -18,7 +18,7 @@ namespace Syberex.Core.PModels
         private const int LoadingValue = -1;
         private AudioTrackState _currentState;
         private int _durationInMilliSec;
-        private DownloadStatus _downloadStatus = DownloadStatus.Unknown;
+        private DownloadStatus _downloadStatus = DownloadStatus.Indeterminate;
         private string _scrimColor1;
         private int _currentPosition = LoadingValue;
 

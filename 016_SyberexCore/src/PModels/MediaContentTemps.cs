@@ -3,8 +3,9 @@ namespace Syberex.Core.PModels
 	using System;
 	using MvvmCross.Core.ViewModels;
 	using Syberex.DataAccess.Models;
-	using Torrorex.Cross.Core.PModels;
-	using Torrorex.DataAccess.Models;
+	using global::Torrorex.Cross.Core.PModels;
+	using global::Torrorex.DataAccess.Models;
+	using Subject = Syberex.DataAccess.Models.Subject;
 
 	/// <summary>
 	/// Placeholder content type that marks the no-connection state in a list.

@@ -5,7 +5,6 @@ using MvvmCross.Plugins.Messenger;
 using Peltetix.Plugins.Dialogs.Core.Contracts;
 using Syberex.Core.Messages;
 using Syberex.Core.PModels;
-using Syberex.Core.Services.Contracts;
 using Peltetix.Plugins.Dialogs.Core.Enums;
 using Syberex.DataAccess;
 using Syberex.DataAccess.Models;

@@ -5,14 +5,11 @@ using MvvmCross.Core.ViewModels;
 using Peltetix.Plugins.Dialogs.Core.Contracts;
 using System.Windows.Input;
 using Peltetix.Cross.Core.Contracts;
-using Torrorex.Cross.Shared.Bases;
 using System.Threading.Tasks;
-using Syberex.Core.Services.Api;
 using Syberex.DataAccess.Api;
 using Torrorex.Shared.Models.Account;
 using Torrorex.Shared.Api.Services.Contracts;
 using System.Text;
-using Torrorex.Shared.Api.Models.Request;
 using Peltetix.Plugins.Dialogs.Core.Responses;
 
 namespace Syberex.Core.ViewModels
@@ -143,7 +140,7 @@ namespace Syberex.Core.ViewModels
         {
             IsBusy = true;
             await _accountService.SaveLoginInfoAsync(LoginRequest.UserName, LoginRequest.Password);
-            _dialogService.ShowToast("بخش امتیازگیری با موفقیت فعال گردید.", Peltetix.Plugins.Dialogs.Core.Enums.ToastLenght.Third, Peltetix.Plugins.Dialogs.Core.Enums.PeltetixDialogStyles.Success);
+            _dialogService.ShowToast("بخش امتیازگیری با موفقیت فعال گردید.", Peltetix.Plugins.Dialogs.Core.Enums.ToastLenght.Long, Peltetix.Plugins.Dialogs.Core.Enums.PeltetixDialogStyles.Success);
             // Keeps the screen open long enough for the success toast to be seen before Close
             // runs.
             await Task.Delay(1600);
@@ -207,8 +204,8 @@ namespace Syberex.Core.ViewModels
                 });
                 // A blank entry counts the same as cancelling, so the caller gets null in both
                 // cases.
-                if (string.IsNullOrWhiteSpace(promptResult.Input) || promptResult.SelectedAction == Peltetix.Plugins.Dialogs.Core.Enums.DialogActions.Cancel
-                    || promptResult.SelectedAction == Peltetix.Plugins.Dialogs.Core.Enums.DialogActions.SheetItemCancel)
+                if (string.IsNullOrWhiteSpace(promptResult.Input) || promptResult.SelectedAction == Peltetix.Plugins.Dialogs.Core.Enums.DialogActions.dismiss
+                    || promptResult.SelectedAction == Peltetix.Plugins.Dialogs.Core.Enums.DialogActions.Negative)
                 {
                     return null;
                 }

@@ -7,7 +7,6 @@ using Peltetix.Plugins.Dialogs.Core.Enums;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform;
 using MvvmCross.Plugins.Messenger;
-using Torrorex.Shared.Annotations;
 using Torrorex.Shared.Api.Exceptions;
 using Torrorex.Shared.Api.Services.Contracts;
 using Torrorex.Shared.Enums;
@@ -86,7 +85,7 @@ namespace Syberex.Core.ViewModels
             Body = string.Format("<b>محدودیت های نسخه رایگان برنامه :</b><br>- وجود محدودیت روزانه در تعداد دفعات پخش و دانلود فایلها ( حداکثر {0} مورد در هر روز ) .</br><br>- نمایش دکمه خرید در صفحه اصلی .", AppValues.AllowedDailyTrialUsageCount);
 
             Mvx.Resolve<ITorrorexReportingRestService>()
-                .TryRegisterAction(UserActions.View, "Page:Purchase");
+                .TryRegisterAction(UserActions.VisitPage, "Page:Purchase");
         }
 
         /// <summary>
@@ -114,13 +113,13 @@ namespace Syberex.Core.ViewModels
 
                 // Other view models learn of the purchase through the messenger before this screen
                 // closes, so they can drop the free-version limits.
-                messenger.Publish(new PurchaseMessage(this));
+                messenger.Publish(new PurchasesChangedMessage(this));
                 // The layout is set on the shared dialog service before showing, so it also
                 // applies to any later dialog from this service.
                 _dialogService.ContextLayout = DialogContextLayout.FullScreen;
                 if (billingAvailablity)
                 {
-                    _dialogService.ShowInfoDialog("تشکر", "پرداخت انجام شد. چنانچه محدودیت سرویس ها برای دستگاه شما برطرف نشد به نوار نوتیفیکیشن رفته و روی پیغام موجود جهت بررسی اطلاعاتتان کلیک نمائید.", "تایید");
+                    _dialogService.ShowMessageDialog("تشکر", "پرداخت انجام شد. چنانچه محدودیت سرویس ها برای دستگاه شما برطرف نشد به نوار نوتیفیکیشن رفته و روی پیغام موجود جهت بررسی اطلاعاتتان کلیک نمائید.", "تایید");
                 }
                 // The screen closes after a successful purchase call even when no thank-you dialog
                 // was shown.
@@ -156,12 +155,12 @@ namespace Syberex.Core.ViewModels
             }
             catch (ServiceNotAvailableException serviceNotAvailableException)
             {
-                await _dialogService.ShowMessageDialog("خطا در برقراری ارتباط", "لطفا از نصب و به روز بودن برنامه بازار بر روی دستگاه خود اطمینان حاصل نمائید", "تایید", PeltetixDialogStyles.Default);
+                await _dialogService.ShowMessageDialog("خطا در برقراری ارتباط", "لطفا از نصب و به روز بودن برنامه بازار بر روی دستگاه خود اطمینان حاصل نمائید", "تایید", PeltetixDialogStyles.Info);
                 return false;
             }
             catch (Exception ex)
             {
-                await _dialogService.ShowMessageDialog("خطا", "خطا در برقراری ارتباط", "تایید", PeltetixDialogStyles.Default);
+                await _dialogService.ShowMessageDialog("خطا", "خطا در برقراری ارتباط", "تایید", PeltetixDialogStyles.Info);
                 return false;
             }
         }
@@ -188,11 +187,11 @@ namespace Syberex.Core.ViewModels
                 var isPurchased = await _billingService.ReloadPurchasedProductsAsync();
                 if (isPurchased)
                 {
-                    await _dialogService.ShowMessageDialog("پیغام", "کالای مورد نظر خریداری شده است. لطفا مجددا برنامه را باز کنید.", "تایید", PeltetixDialogStyles.Default);
+                    await _dialogService.ShowMessageDialog("پیغام", "کالای مورد نظر خریداری شده است. لطفا مجددا برنامه را باز کنید.", "تایید", PeltetixDialogStyles.Info);
                 }
                 else
                 {
-                    await _dialogService.ShowMessageDialog("پیغام", "محصول جاری تاکنون برای شما خریداری نشده است.", "تایید", PeltetixDialogStyles.Default);
+                    await _dialogService.ShowMessageDialog("پیغام", "محصول جاری تاکنون برای شما خریداری نشده است.", "تایید", PeltetixDialogStyles.Info);
                 }
                 
                 await _billingService.ReloadPurchasedProductsAsync();

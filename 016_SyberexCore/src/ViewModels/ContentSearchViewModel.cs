@@ -1,10 +1,10 @@
 using MvvmCross.Core.ViewModels;
-using MvvmCross.Core.Navigation;
 using MvvmCross.Platform;
 using Syberex.Core.Messages;
 using System.Reactive.Linq;
 using Syberex.Common;
 using Torrorex.Shared.Helpers;
+using Syberex.DataAccess;
 using Syberex.DataAccess.Models;
 using Syberex.Core.Services;
 using Torrorex.DataAccess.Models;
@@ -125,7 +125,7 @@ namespace Syberex.Core.ViewModels
                     if (!result.Result.Any())
                     {
                         var msg = $"موردی برای جستجوی '{ result.SearchTerm}' یافت نشد ...";
-                        DialogService.ShowToast(msg, ToastLenght.Long, PeltetixDialogStyles.Details);
+                        DialogService.ShowToast(msg, ToastLenght.Long, PeltetixDialogStyles.Info);
                     }
 
                     _result.AddRange(result.Result as IEnumerable<MediaContent>);
@@ -218,7 +218,7 @@ namespace Syberex.Core.ViewModels
                 throw new UnExpectedSearchTermLenghException();
 
             ContentSearchResult<MediaContent> result =
-                await _RestService.SearchInContentsAsync(searchQuery, madahId: madahId, count: count, pageNumber: pageNumnber, parentId: 0, requestToken: requestToken, token: CancellationToken.None);
+                await _RestService.SearchInContentsAsync(searchQuery, madahId: madahId, count: count, PageNumber: pageNumnber, subjectId: 0, categoryId: 0, requestToken: requestToken, cancellationToken: CancellationToken.None);
 
             result.SearchTerm = searchQuery;
             // The REST call gets CancellationToken.None, so it always runs to the end. The token
@@ -262,10 +262,10 @@ namespace Syberex.Core.ViewModels
                 return;
 
             if (ex is UnExpectedSearchTermLenghException)
-                DialogService.ShowToast("لطفا حداقل سه حرف را جهت جستجو وارد نمائید.", ToastLenght.Short, PeltetixDialogStyles.Negative);
+                DialogService.ShowToast("لطفا حداقل سه حرف را جهت جستجو وارد نمائید.", ToastLenght.Short, PeltetixDialogStyles.Error);
             else if (ex is NoConnectionException)
-                DialogService.ShowToast("خطا در اتصال به اینترنت", ToastLenght.Long, PeltetixDialogStyles.Negative);
-            else DialogService.ShowToast("خطا در برقراری ارتباط با سرور.", ToastLenght.Long, PeltetixDialogStyles.Negative);
+                DialogService.ShowToast("خطا در اتصال به اینترنت", ToastLenght.Long, PeltetixDialogStyles.Error);
+            else DialogService.ShowToast("خطا در برقراری ارتباط با سرور.", ToastLenght.Long, PeltetixDialogStyles.Error);
         }
 
 

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Peltetix.Cross.Core.Contracts;
 using MvvmCross.Platform;
 using MvvmCross.Plugins.Messenger;
-using Torrorex.Cross.Core.ViewModels;
 using Syberex.Core.Messages;
 using Syberex.Core.Services;
 using Syberex.DataAccess;
@@ -34,7 +33,7 @@ public class DownloadedListViewModel : ViewModelBase, IPeltetixCloseable
         {
             // Only the Downloaded status adds an item; other status changes leave the list as it
             // is.
-            if (x.NewStatus == DownloadStatus.Downloaded)
+            if (x.NewStatus == DownloadStatus.Completed)
             {
                 await AddToListAsync(x.DownloadId);
             }
@@ -65,13 +64,13 @@ public class DownloadedListViewModel : ViewModelBase, IPeltetixCloseable
     {
         // Replacing the whole collection raises Downloads change once instead of once per item.
         Downloads = new ObservableCollection<Download>((await _dataService.GetAllDownloadsAsync()).Where(x =>
-            x.Status == DownloadStatus.Downloaded).OrderByDescending(x => x.Date));
+            x.Status == DownloadStatus.Completed).OrderByDescending(x => x.Date));
     }
 
     private async Task ReloadAsync()
     {
         var downloads = (await _dataService.GetAllDownloadsAsync()).Where(x =>
-            x.Status == DownloadStatus.Downloaded).OrderByDescending(x => x.Date);
+            x.Status == DownloadStatus.Completed).OrderByDescending(x => x.Date);
 
         // Clears and refills the existing collection so bound views keep the same instance.
         Downloads.Clear();

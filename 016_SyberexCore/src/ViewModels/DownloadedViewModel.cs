@@ -111,7 +111,7 @@ namespace Syberex.Core.ViewModels
         {
             var downloads = await _dataService.GetAllDownloadsAsync();
 
-            var haveLicense = downloads.Where(x => x.Status == DownloadStatus.HasLicense);
+            var haveLicense = downloads.Where(x => x.Status == DownloadStatus.Completed);
 
             var orderedResults = haveLicense.OrderByDescending(x => x.Date);
 
@@ -127,12 +127,12 @@ namespace Syberex.Core.ViewModels
             // reacting.
             _token = _messenger.Subscribe<DownloadStatusChangedMessage>(async x =>
             {
-                if (x.NewStatus == DownloadStatus.HasLicense)
+                if (x.NewStatus == DownloadStatus.Completed)
                 {
                     await AddToListAsync(x.DownloadId);
                 }
 
-                if (x.NewStatus == DownloadStatus.Deleted)
+                if (x.NewStatus == DownloadStatus.Indeterminate)
                 {
                     // A Deleted message may refer to a download that was never listed, such as one
                     // without a license, so a missing item is ignored.
@@ -157,7 +157,7 @@ namespace Syberex.Core.ViewModels
         private async Task ReloadAsync()
         {
             var downloads = (await _dataService.GetAllDownloadsAsync())
-               .Where(x => x.Status == DownloadStatus.HasLicense);
+               .Where(x => x.Status == DownloadStatus.Completed);
 
             var orderedResults = downloads.OrderByDescending(x => x.Date);
 

@@ -53,24 +53,24 @@ namespace Syberex.Core.ViewModels
         {
                 switch (item.Status)
                 {
-                    case DownloadStatus.InProgress:
-                    case DownloadStatus.Queued:
+                    case DownloadStatus.Running:
+                    case DownloadStatus.Pending:
                     case DownloadStatus.Paused:
                         var response = await _dialogService.ShowConfirmDialog("لغو دانلود", "آیا برای لغو دانلود انتخاب شده مطمئنید؟", new ConfirmConfig { PositiveText = "لغو دانلود", NegativeText = "انصراف" });
-                        if (response.SelectedAction == DialogActions.NoAction)
+                        if (response.SelectedAction == DialogActions.Positive)
                         {
                             await _downloadManager.CancelOrRemoveDownloadAsync(item.Id);
                             _dialogService.ShowSnackBar("دانلود مورد نظر لغو گردید .", ToastLenght.Long);
                         }
                         break;
-                    case DownloadStatus.Faild:
+                    case DownloadStatus.Failed:
                         var dlgResponse = await _dialogService.ShowConfirmDialog("دانلود مجدد", "دانلود مورد انتخاب شده با خطا مواجه شده است. آیا تمایل دارید مجددا دانلود گردد؟", new ConfirmConfig { PositiveText = "دانلود مجدد", NegativeText = "انصراف" });
-                        if (dlgResponse.SelectedAction == DialogActions.Yes)
+                        if (dlgResponse.SelectedAction == DialogActions.Negative)
                         {
                             await _downloadManager.CancelOrRemoveDownloadAsync(item.Id);
                             _dialogService.ShowSnackBar("دانلود مورد نظر لغو گردید .", ToastLenght.Long);
                         }
-                        else if (dlgResponse.SelectedAction == DialogActions.NoAction)
+                        else if (dlgResponse.SelectedAction == DialogActions.Positive)
                         {
                             await _downloadManager.RedownloadAsync(item.MadahiId);
 
@@ -87,8 +87,8 @@ namespace Syberex.Core.ViewModels
             {
                 switch (x.NewStatus)
                 {
-                    case DownloadStatus.NoAction:
-                    case DownloadStatus.Cancelled:
+                    case DownloadStatus.NotDownloaded:
+                    case DownloadStatus.Indeterminate:
                         // Cancelled or reset downloads leave the queue, so they are dropped from
                         // the list rather than updated.
                         var item = GetItemIfExists(x.DownloadId);
@@ -100,25 +100,25 @@ namespace Syberex.Core.ViewModels
                         if (pausedItem != null)
                             pausedItem.Status = DownloadStatus.Paused;
                         break;
-                    case DownloadStatus.InProgress:
+                    case DownloadStatus.Running:
                         var item3 = GetItemIfExists(x.DownloadId);
                         // Progress messages may repeat InProgress; assigning only on a change
                         // avoids redundant status updates.
-                        if (item3 != null && item3.Status != DownloadStatus.InProgress)
-                            item3.Status = DownloadStatus.InProgress;
+                        if (item3 != null && item3.Status != DownloadStatus.Running)
+                            item3.Status = DownloadStatus.Running;
                         break;
-                    case DownloadStatus.Faild:
+                    case DownloadStatus.Failed:
                         var item4 = GetItemIfExists(x.DownloadId);
                         if (item4 != null)
                         {
-                            item4.Status = DownloadStatus.Faild;
+                            item4.Status = DownloadStatus.Failed;
                             item4.ErrorMessage = x.Reason;
                             // move it to bottom
                             Downloads.Move(Downloads.IndexOf(item4), Downloads.Count - 1);
                         }
                         break;
                     case DownloadStatus.Completed:
-                    case DownloadStatus.Queued:
+                    case DownloadStatus.Pending:
                         // Each Completed or Queued message starts a fresh reload and cancels the
                         // previous one. A slower earlier fetch then cannot overwrite the list with
                         // stale data.
@@ -157,7 +157,7 @@ namespace Syberex.Core.ViewModels
             var downloads = await _dataService.GetAllDownloadsAsync();
             // Only these four states may reach the comparer; completed, cancelled or NoAction
             // downloads would make it throw.
-            var queueItems = downloads.Where(x=> x.Status == DownloadStatus.Queued || x.Status == DownloadStatus.InProgress || x.Status == DownloadStatus.Faild || x.Status == DownloadStatus.Paused);
+            var queueItems = downloads.Where(x=> x.Status == DownloadStatus.Pending || x.Status == DownloadStatus.Running || x.Status == DownloadStatus.Failed || x.Status == DownloadStatus.Paused);
             var sortedItems = queueItems
                 .OrderByDescending(x => x.Status, new DownloadStatusComparer())
                 .ThenBy(x => x.Date);
@@ -217,14 +217,14 @@ namespace Syberex.Core.ViewModels
             {
                 case DownloadStatus.Paused:
                     return 1;
-                case DownloadStatus.InProgress:
+                case DownloadStatus.Running:
                     return y == DownloadStatus.Paused ? -1 : 1;
 
-                case DownloadStatus.Queued:
-                    return y == DownloadStatus.InProgress || y == DownloadStatus.Paused ? -1 : 1;
+                case DownloadStatus.Pending:
+                    return y == DownloadStatus.Running || y == DownloadStatus.Paused ? -1 : 1;
 
-                case DownloadStatus.Faild:
-                    return y == DownloadStatus.InProgress || y == DownloadStatus.Paused || y == DownloadStatus.Queued ? -1 : 1;
+                case DownloadStatus.Failed:
+                    return y == DownloadStatus.Running || y == DownloadStatus.Paused || y == DownloadStatus.Pending ? -1 : 1;
                 default:
                     throw new System.ArgumentException("Not Supported DowlaodStatus");
             }

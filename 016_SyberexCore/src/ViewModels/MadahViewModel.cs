@@ -9,14 +9,11 @@ using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform;
 using MvvmCross.Platform.Platform;
 using Torrorex.Cross.Core.PModels;
-using Torrorex.DataAccess.Enums;
 using Torrorex.DataAccess.Models;
 using Torrorex.Shared.Api.Helpers;
 using Torrorex.Shared.Api.Services.Contracts;
 using Torrorex.Shared.Enums;
 using Torrorex.Shared.Helpers;
-using Syberex.Common.Extentions;
-using Syberex.Common.Models;
 using Syberex.Core.Messages;
 using Syberex.Core.PModels;
 using Syberex.Core.Services;
@@ -161,7 +158,7 @@ namespace Syberex.Core.ViewModels
                     await ReloadMadahiesAsync(_currentCts.Token, false);
                     // A topic choice is reported only for real topics, never for the Id 0 entry.
                     if (_currentSubjectId > 0)
-                        Mvx.Resolve<ITorrorexReportingRestService>().TryRegisterAction(UserActions.SubjectClick, null, null,
+                        Mvx.Resolve<ITorrorexReportingRestService>().TryRegisterAction(UserActions.SelectSubject, null, null,
                             _madah.Id, x.Id);
                 }, (x) => !(x is SubjectProgressModel) && !(x is SubjectNoConnectionError)));
             }
@@ -321,7 +318,7 @@ namespace Syberex.Core.ViewModels
         {
             var item = Items.FirstOrDefault(x => x.Content.Id == m.Entity.ContentId);
             if (item != null)
-                item.IsFavorite = m.Action != DbActions.Delete;
+                item.IsFavorite = m.Action != DbActions.Remove;
         }
 
         private async Task LoadSubjectsAsync(CancellationToken token, bool showProgress)

@@ -17,20 +17,16 @@ using Peltetix.Plugins.Dialogs.Core.Configs;
 using Peltetix.Plugins.Dialogs.Core.Contracts;
 using Peltetix.Plugin.VersionManager.Core.Contracts;
 
-using Torrorex.Shared.Api.Database;
 using Torrorex.Shared.Api.Helpers;
 using Torrorex.Shared.Api.Services.Contracts;
 using Torrorex.Shared.Helpers;
-using Torrorex.DataAccess.Common.Messages;
 
 using Syberex.Common;
-using Syberex.Common.Env;
-using Syberex.Common.Resources;
-using Syberex.Common.Settings;
 using Syberex.DataAccess;
 using Syberex.DataAccess.Contracts;
 using Syberex.DataAccess.Models;
 using Syberex.Core.Exts;
+using Syberex.Core.Helpers;
 using Syberex.Core.Messages;
 
 namespace Syberex.Core.ViewModels
@@ -179,9 +175,11 @@ namespace Syberex.Core.ViewModels
                 IsBusy = true;
 
                 var parents = (await _dataService.GetMadahanAsync()).ToList();
+                var lockedIds = Mvx.Resolve<IAppSpecificValues>().GetLockedIds().ToList();
+                parents.ForEach(x => x.Locked = lockedIds.Contains(x.Id));
                 // Items are ordered by Priority once here; searches filter this list and keep its
                 // order.
-                AppContext.Parents = parents.OrderBy(x => x.Priority).ToList();
+                AppContext.Parents = parents.UnLockedMadahiesIfPurchased().OrderBy(x => x.Priority).ToList();
 
                 IsBusy = false;
             }
@@ -193,6 +191,12 @@ namespace Syberex.Core.ViewModels
             // Built from the shared list, so search and the new-count pipeline work on the same
             // Madah instances.
             Madahan = new ObservableCollection<Madah>(AppContext.Parents);
+        }
+
+        protected override void OnLicenseUpdated()
+        {
+            base.OnLicenseUpdated();
+            AppContext.Parents?.UnLockedMadahiesIfPurchased();
         }
 
         private void DoSearch(string term)

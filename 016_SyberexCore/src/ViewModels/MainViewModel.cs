@@ -45,11 +45,11 @@ namespace Syberex.Core.ViewModels
         /// </summary>
         public async void OnFirstNavitationTo()
         {
-            ReportingRestService.TryRegisterAction(UserActions.ApplicationLunched);
+            ReportingRestService.TryRegisterAction(UserActions.AppLaunch);
             // An update is reported only on the first launch of a new build. It is never reported
             // on the very first install, which counts only as a launch.
             if (!VersionManager.IsFirstLaunchEver && VersionManager.IsFirstLaunchForBuild)
-                ReportingRestService.TryRegisterAction(UserActions.ApplicationUpdated);
+                ReportingRestService.TryRegisterAction(UserActions.AppUpdate);
             // Downloads are set up and the license initialized before the update check starts, so
             // the check runs on a prepared app.
             await Mvx.Resolve<IDownloadManager>().EnsureSetup();

@@ -188,6 +188,8 @@ namespace Syberex.Core.ViewModels
         private bool CanDownloadExecute() => CurrentTrack?.DownloadStatus != DownloadStatus.Loading &&
                                              !_isDownloadExecuting;
 
+        private bool CheckLimit() => LicenseManager.IsTrialExpired;
+
         private bool CanToggleFavExecute()
         {
             return true;
@@ -245,7 +247,7 @@ namespace Syberex.Core.ViewModels
             // Reads CurrentTrack after all awaits, so it uses whichever track is current when the
             // permission steps finish.
             var request = new DownloadRequest(CurrentTrack.ContentWrapper, DownloadType.Audio);
-            DownloadManager.RequestDownload(request);
+            await DownloadManager.EnqueueAsync(request);
             _isDownloadExecuting = false;
         }
 

@@ -35,6 +35,7 @@ namespace Syberex.Core.ViewModels
                                         {
                                             IsAppPruchased = LicenseHelper.IsAppPurchased;
                                         });
+            InitialiseMessenger();
         }
         #endregion
 
@@ -95,6 +96,9 @@ namespace Syberex.Core.ViewModels
         protected virtual void OnLicenseUpdated()
         {
         }
+        protected virtual void InitialiseMessenger()
+        {
+        }
         #region Navigation
         public virtual void OnNavigationTo()
         {
@@ -104,13 +108,13 @@ namespace Syberex.Core.ViewModels
                 {
                     if (!x)
                     {
-                        DialogService.ShowSnackBar("اتصال با اینترنت برقرار نمی باشد ...", Peltetix.Plugins.Dialogs.Core.Enums.ToastLenght.LONG, Peltetix.Plugins.Dialogs.Core.Enums.PeltetixDialogStyles.INTERNET_OFF);
+                        DialogService.ShowSnackBar("اتصال با اینترنت برقرار نمی باشد ...", Peltetix.Plugins.Dialogs.Core.Enums.ToastLenght.Long, Peltetix.Plugins.Dialogs.Core.Enums.PeltetixDialogStyles.INTERNET_OFF);
                     }
                     else
                     {
                         if (!CurrentConnectionState)
                         {
-                            DialogService.ShowSnackBar("اتصال با اینترنت برقرار شد ...", Peltetix.Plugins.Dialogs.Core.Enums.ToastLenght.LONG, Peltetix.Plugins.Dialogs.Core.Enums.PeltetixDialogStyles.INTERNET_ON);
+                            DialogService.ShowSnackBar("اتصال با اینترنت برقرار شد ...", Peltetix.Plugins.Dialogs.Core.Enums.ToastLenght.Long, Peltetix.Plugins.Dialogs.Core.Enums.PeltetixDialogStyles.INTERNET_ON);
                         }
                     }
                     CurrentConnectionState = x;

@@ -11,6 +11,10 @@ namespace Syberex.DataAccess.Models
         Paused,
         Failed,
         Completed,
-        Indeterminate
+        Indeterminate,
+        /// <summary>
+        /// A track's status while it is being looked up.
+        /// </summary>
+        Loading
     }
 }

@@ -1,0 +1,9 @@
+namespace Syberex.Core.ViewModels
+{
+    /// <summary>
+    /// A screen that hosts the audio player.
+    /// </summary>
+    public interface IPlayerOwnerViewModel
+    {
+    }
+}
