@@ -192,6 +192,7 @@ namespace Zakeran.Tests
     using System.Threading.Tasks;
     using InAppBilling.Core;
     using InAppBilling.Core.Abstracts;
+    using MvvmCross.Core.Platform;
     using MvvmCross.Core.ViewModels;
     using MvvmCross.Core.Views;
     using MvvmCross.Platform;

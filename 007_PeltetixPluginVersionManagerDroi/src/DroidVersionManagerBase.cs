@@ -6,6 +6,7 @@ using Android.Content.PM;
 using Peltetix.Plugin.DownloadManager.Core.Abstractions;
 using Peltetix.Plugin.DownloadManager.Core.Enums;
 using Peltetix.Plugin.VersionManager.Core;
+using DownloadStatus = Peltetix.Plugin.DownloadManager.Core.Enums.DownloadStatus;
 
 namespace Peltetix.Plugin.VersionManager.Droid
 {

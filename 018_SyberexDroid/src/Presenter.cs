@@ -65,7 +65,7 @@ namespace Syberex.Droid
                 {
                     // The store is pinned with SetPackage, so when that app is not installed
                     // StartActivity throws and the catch shows the error dialog instead.
-                    case ShowDroidBazarRateHint.Actions.ShowBazarRate://show app rating in app store
+                    case ShowDroidBazarRateHint.Actions.RateUs://show app rating in app store
                         try
                         {
                             Intent intent = new Intent(Intent.ActionEdit);
@@ -89,7 +89,7 @@ namespace Syberex.Droid
 
                     // Same pattern as the rating case: the pinned package makes the launch fail
                     // when the store app is missing, and the failure is turned into a dialog.
-                    case ShowDroidBazarRateHint.Actions.ShowBazzarApps:
+                    case ShowDroidBazarRateHint.Actions.Products:
                         try
                         {
                             Intent intent = new Intent(Intent.ActionView);

@@ -8,7 +8,6 @@ using Android.Support.V4.Widget;
 using Android.Support.V7.Widget;
 using InAppBilling.Core;
 using InAppBilling.Core.Abstracts;
-using InAppBilling.Core.Impls;
 using InAppBilling.Droid.Impls;
 using MvvmCross.Binding.Bindings.Target.Construction;
 using MvvmCross.Droid.Support.V7.RecyclerView;
@@ -28,7 +27,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Threading.Tasks;
 using MvvmCross.Plugins.Sqlite.Droid;
-using Peltetix.Cross.Droid.Impl;
 using Peltetix.Plugins.Dialogs.Droid.Impls;
 using Syberex.Droid.Platform;
 using Androidverse = Android.Support.V7.Widget.Toolbar;
@@ -51,7 +49,6 @@ using Peltetix.Plugin.DownloadManager.Droid.Impls;
 using Peltetix.Plugin.VersionManager.Droid;
 using Android.Views;
 using Android.Content.PM;
-using SQLite.Net.Platform.XamarinAndroid;
 using MvvmCross.Platform.Droid.Platform;
 using MvvmCross.Droid.Support.V7.AppCompat;
 using Android.Content;
@@ -133,7 +130,7 @@ namespace Syberex.Droid
                     // Every completed purchase is reported as a subscribe action carrying the
                     // product id and purchase token.
                     Mvx.Resolve<ITorrorexReportingRestService>()
-                        .TryRegisterAction(UserActions.Subscribe,
+                        .TryRegisterAction(UserActions.Purchasing,
                             $"ProductId:{e.Purchase.ProductId},Token:{e.Purchase.PurchaseToken}");
                 };
             // The license manager receives the device id and the daily trial allowance read from
@@ -199,7 +196,7 @@ namespace Syberex.Droid
         {
             registry.RegisterCustomBindingFactory<View>("StatusBackground",x=>new DownloadStatusTargetBinding(x));
 
-            registry.RegisterCustomBindingFactory("TbIsBusy", (ProgressBar x) => new Peltetix.Cross.Droid.TargetBinding.ToolbarBusyIndicatorTBinding(x));
+            registry.RegisterCustomBindingFactory("TbIsBusy", (ProgressBar x) => new ToolbarBusyIndicatorTBinding(x));
             // Custom factories are registered before the base ones.
             base.FillTargetFactories(registry);
         }

@@ -48,6 +48,20 @@ namespace Syberex.Droid
             Application.Context.StartActivity(intent);
         }
 
+        protected override bool CheckIfFileExists(string filePath) => System.IO.File.Exists(filePath);
+
+        /// <summary>The download's progress as a notification; an error in the error style.</summary>
+        protected override void ShowNotification(string message, bool errorStyle)
+        {
+            var notification = new Android.Support.V4.App.NotificationCompat.Builder(Application.Context)
+                .SetContentTitle(GetAppName())
+                .SetContentText(message)
+                .SetSmallIcon(Resource.Drawable.ic_notif)
+                .SetOngoing(!errorStyle)
+                .Build();
+            ((NotificationManager)Application.Context.GetSystemService(Context.NotificationService)).Notify(2, notification);
+        }
+
         protected override string GetAppName()
         {
             return Mvx.Resolve<IPeltetixAppGlobals>().AppName;

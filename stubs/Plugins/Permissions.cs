@@ -29,6 +29,11 @@ namespace Plugin.Permissions
     {
         public static PermissionsImplementation Current { get; } = new PermissionsImplementation();
 
+        /// <summary>The platform's answer to a request; nothing waits for one here.</summary>
+        public void OnRequestPermissionsResult(int requestCode, string[] permissions, System.Array grantResults)
+        {
+        }
+
         public Task<PermissionStatus> CheckPermissionStatusAsync(Permission permission) => Task.FromResult(PermissionStatus.Granted);
 
         public Task<Dictionary<Permission, PermissionStatus>> RequestPermissionsAsync(params Permission[] permissions)

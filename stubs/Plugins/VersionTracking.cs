@@ -1,7 +1,6 @@
 // Stand-in for Plugin.VersionTracking: records each version and build the app runs as, in a file
 // under the device's data folder (ANDROID_DATA, else the temp folder). The current version and
-// build are those the platform reports (CrossVersionTracking.CurrentVersionSource), else the
-// running program's.
+// build are those of the installed Android package, as the plugin reads them on a device.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -108,21 +107,15 @@ namespace Plugin.VersionTracking
     {
         private static IVersionTracking _current;
 
-        /// <summary>Where the platform's version name and build come from (the Android package on a device).</summary>
-        public static Func<Tuple<string, string>> CurrentVersionSource { get; set; } = () =>
-        {
-            var version = (Assembly.GetEntryAssembly() ?? typeof(CrossVersionTracking).Assembly).GetName().Version;
-            return Tuple.Create(version.ToString(2), version.ToString());
-        };
-
         public static IVersionTracking Current
         {
             get
             {
                 if (_current == null)
                 {
-                    var source = CurrentVersionSource();
-                    _current = new VersionTrackingImplementation(source.Item1, source.Item2);
+                    var context = Android.App.Application.Context;
+                    var package = context.PackageManager.GetPackageInfo(context.PackageName, 0);
+                    _current = new VersionTrackingImplementation(package.VersionName, package.VersionCode.ToString());
                 }
                 return _current;
             }

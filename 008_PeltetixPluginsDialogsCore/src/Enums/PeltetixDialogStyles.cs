@@ -10,10 +10,13 @@ namespace Peltetix.Plugins.Dialogs.Core.Enums
         Error,
         Success,
         /// <summary>
-        /// Styles of the app's later dialogs and snack bars: a plain dialog, one with only a decline
-        /// button, and the notices that the connection was lost and restored.
+        /// Styles of the app's later dialogs and snack bars: a plain dialog, one with a single OK
+        /// button, one with only a decline button, and the notices that the connection was lost and
+        /// restored.
         /// </summary>
         Flat,
+        OK,
+        SingleButton,
         DeclineOnly,
         INTERNET_OFF,
         INTERNET_ON

@@ -55,6 +55,8 @@ namespace Peltetix.Plugins.Dialogs.Droid.Impls
         /// The cast throws if the top activity is not an AppCompatActivity, which
         /// SupportFragmentManager requires.
         /// </summary>
+        public DialogContextLayout ContextLayout { get; set; }
+
         private AppCompatActivity CurrentTopActivity => (AppCompatActivity)Mvx.Resolve<IMvxAndroidCurrentTopActivity>().Activity;
 
         /// <summary>
@@ -114,7 +116,7 @@ namespace Peltetix.Plugins.Dialogs.Droid.Impls
                 case PeltetixDialogStyles.Warning:
                     toast.View.Background = new ColorDrawable(Color.OrangeRed);
                     break;
-                case PeltetixDialogStyles.Normal:
+                case PeltetixDialogStyles.Info:
                     toast.View.Background = new ColorDrawable(Color.DarkGray);
                     break;
             }
@@ -146,7 +148,7 @@ namespace Peltetix.Plugins.Dialogs.Droid.Impls
                 case PeltetixDialogStyles.Error:
                     bkColor = Color.Red;
                     break;
-                case PeltetixDialogStyles.Normal:
+                case PeltetixDialogStyles.Info:
                     bkColor = Color.DarkGray;
                     break;
                 case PeltetixDialogStyles.Success:
@@ -238,7 +240,7 @@ namespace Peltetix.Plugins.Dialogs.Droid.Impls
             }
         }
 
-        public Task ShowMessageDialog(string title, string message, string positiveActionText = "تایید", PeltetixDialogStyles style = PeltetixDialogStyles.Normal)
+        public Task ShowMessageDialog(string title, string message, string positiveActionText = "تایید", PeltetixDialogStyles style = PeltetixDialogStyles.Info)
         {
             var tcs = new TaskCompletionSource<PeltetixDialogResponse>();
             var requestKey = Guid.NewGuid().ToString();
@@ -262,7 +264,7 @@ namespace Peltetix.Plugins.Dialogs.Droid.Impls
 
             requestedTcs.TrySetResult(new PeltetixDialogPromptResponse
             {
-                SelectedAction = DialogActions.Cancel
+                SelectedAction = DialogActions.dismiss
             });
             _requests.Remove(requestKey);
         }

@@ -12,6 +12,7 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using Syberex.Core.Assets.Config;
+using Syberex.Core.Exts;
 using Syberex.Core.Messages;
 using Syberex.Core.PModels;
 using Syberex.Core.Services;
@@ -94,6 +95,8 @@ namespace Syberex.Core.ViewModels
             // Tapping the track that is already current does nothing rather than restarting it.
             if (t?.ContentWrapper.Content.Id == arg.Content.Id)
                 return;
+            // The favourite state is loaded so the player's favourite button can toggle it.
+            await arg.LoadAsync();
             var track = new AudioTrack(arg)
             {
                 DownloadStatus = DownloadStatus.Loading,

@@ -40,13 +40,13 @@ namespace Syberex.Droid.Bindings
                 case DownloadStatus.Completed:
                     color = Android.Graphics.Color.ParseColor("#c5ffc5");
                     break;
-                case DownloadStatus.Started:
+                case DownloadStatus.Running:
                     color = Android.Graphics.Color.ParseColor("#d2f8fe");
                     break;
-                case DownloadStatus.Error:
+                case DownloadStatus.Failed:
                     color = Android.Graphics.Color.ParseColor("#ffc5c5");
                     break;
-                case DownloadStatus.Stopped:
+                case DownloadStatus.Paused:
                     color = Android.Graphics.Color.ParseColor("#faffa2");
                     break;
                 default:

@@ -3,7 +3,6 @@ using MvvmCross.Binding.Droid.Target;
 using MvvmCross.Platform;
 using System;
 using System.Windows.Input;
-using Syberex.Droid.Views.Controls;
 using Android.Widget;
 using Android.Content;
 using Android.Util;

@@ -1,5 +1,6 @@
 using Android.Animation;
 using Android.App;
+using DownloadStatus = Syberex.DataAccess.Models.DownloadStatus;
 using Android.Runtime;
 using Android.Views;
 using Android.Views.Animations;
@@ -179,7 +180,7 @@ namespace Syberex.Droid.Controls
             // 01:02:05 and 125,000 ms reads 02:05.
             _currentPositionText.Text = t.Hours > 0 ? t.ToString(@"hh\:mm\:ss") : t.ToString(@"mm\:ss");
 
-            if(state == AudioTrackState.Preparing)
+            if(state == AudioTrackState.Loading)
                 _progressBar.Indeterminate = true;
             else if(_progressBar.Indeterminate) _progressBar.Indeterminate = false;                
 
@@ -191,7 +192,7 @@ namespace Syberex.Droid.Controls
             _playButton.SetImageResource(state == AudioTrackState.Playing ? Resource.Drawable.pull_2_pause : Resource.Drawable.speaker_1_play);
 
             // The play, rewind and forward buttons stay disabled while the track is preparing.
-            var notPreparing = state != AudioTrackState.Preparing;
+            var notPreparing = state != AudioTrackState.Loading;
             _playButton.IsEnabled = notPreparing;
             _rewindButton.IsEnabled = notPreparing;
             _forwardButton.IsEnabled = notPreparing;

@@ -47,27 +47,27 @@ namespace Syberex.Droid.Controls
         {
             switch (stat)
             {
-                case DownloadStatus.Complete:
+                case DownloadStatus.Completed:
                     SetImageWithTint(Context.Resources.GetDrawable(Resource.Drawable.arrow_1), Color.Green);
                     break;
                 case DownloadStatus.Failed:
                     SetImageWithTint(Context.Resources.GetDrawable(Resource.Drawable.repeat), Color.Red);
                     break;
-                case DownloadStatus.Ignored:
+                case DownloadStatus.Loading:
                     // Ignored shows no icon at all.
                     SetImageDrawable(null);
                     break;
-                case DownloadStatus.NotDownloadedYet:
+                case DownloadStatus.NotDownloaded:
                     SetImageWithTint(Context.Resources.GetDrawable(Resource.Drawable.material_arrow_thin_down), Color.LightGray);
                     break;
                 case DownloadStatus.Paused:
                     SetImageWithTint(Context.Resources.GetDrawable(Resource.Drawable.paused_arrow), Color.Green);
                     break;
-                case DownloadStatus.Pausing:
+                case DownloadStatus.Pending:
                     var drawable = Context.Resources.GetDrawable(Resource.Drawable.material_pausing_1);
                     SetImageWithTint(drawable, Color.Green);
                     break;
-                case DownloadStatus.Working:
+                case DownloadStatus.Running:
                     SetImageWithTint(Context.Resources.GetDrawable(Resource.Drawable.pull_2_pause), Color.LightGreen);
                     break;
             }

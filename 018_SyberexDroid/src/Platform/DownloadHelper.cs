@@ -2,7 +2,6 @@ using Android.App;
 using Android.Content;
 using Android.Database;
 using Android.OS;
-using Android.Provider;
 using Android.Util;
 using Android.Widget;
 using System;
@@ -10,7 +9,6 @@ using System.Collections.Generic;
 using System.Net.Http;
 using Syberex.DataAccess.Models;
 using Syberex.DataAccess;
-using Syberex.Core.ViewModels.Base;
 using MvvmCross.Platform.Droid;
 using MvvmCross.Platform;
 using MvvmCross.Platform.Platform;
@@ -19,10 +17,10 @@ namespace Syberex.Droid.Platform
 {
     public static class DownloadHelper
     {
-        static DownloadManager SystemDownloadManager
+        static Android.App.DownloadManager SystemDownloadManager
         {
             get {
-                return (DownloadManager)Mvx.Resolve<IMvxAndroidGlobals>().ApplicationContext
+                return (Android.App.DownloadManager)Mvx.Resolve<IMvxAndroidGlobals>().ApplicationContext
                     .GetSystemService(Context.DownloadService);
             }
         }       
@@ -46,8 +44,8 @@ namespace Syberex.Droid.Platform
                     _DownloadStatusMap.Add(Android.App.DownloadStatus.Pending, DataAccess.Models.DownloadStatus.Pending);
                     _DownloadStatusMap.Add(Android.App.DownloadStatus.Failed, DataAccess.Models.DownloadStatus.Failed);                    
                     _DownloadStatusMap.Add(Android.App.DownloadStatus.Paused, DataAccess.Models.DownloadStatus.Paused);
-                    _DownloadStatusMap.Add(Android.App.DownloadStatus.Running, DataAccess.Models.DownloadStatus.Downloading);
-                    _DownloadStatusMap.Add(Android.App.DownloadStatus.Successful, DataAccess.Models.DownloadStatus.Downloaded);
+                    _DownloadStatusMap.Add(Android.App.DownloadStatus.Running, DataAccess.Models.DownloadStatus.Running);
+                    _DownloadStatusMap.Add(Android.App.DownloadStatus.Successful, DataAccess.Models.DownloadStatus.Completed);
                 }
                 return _DownloadStatusMap;
             }
@@ -104,7 +102,7 @@ namespace Syberex.Droid.Platform
         /// </summary>
         public static int GetDownloadStatus(long refId)
         {
-            var query = new DownloadManager.Query();
+            var query = new Android.App.DownloadManager.Query();
             query.SetFilterById(new[] { refId });
             ICursor cursor = SystemDownloadManager.InvokeQuery(query);
 
@@ -112,7 +110,7 @@ namespace Syberex.Droid.Platform
             {
                 // The value read is the system download status flag, which can be converted to
                 // Android.App.DownloadStatus and looked up in DownloadStatusMap.
-                int columnIndex = cursor.GetColumnIndex(DownloadManager.ColumnStatus);
+                int columnIndex = cursor.GetColumnIndex(Android.App.DownloadManager.ColumnStatus);
                 int statusFlag = cursor.GetInt(columnIndex);
 
                 return statusFlag;

@@ -128,7 +128,7 @@ namespace Syberex.Droid.Platform
                         await UpdateDownloadStatus(referenceId, DownloadStatus.Pending);
                         break;
                     case (int)Android.App.DownloadStatus.Running:
-                        await UpdateDownloadStatus(referenceId, DownloadStatus.Downloading);
+                        await UpdateDownloadStatus(referenceId, DownloadStatus.Running);
                         break;
                     case (int)Android.App.DownloadStatus.Paused:
                         await UpdateDownloadStatus(referenceId, DownloadStatus.Paused);
@@ -154,7 +154,7 @@ namespace Syberex.Droid.Platform
         public async Task<DownloadStatus> GetDownloadStatusAsync(int id)
         {
             var download = await _dataService.GetDownloadByIdAsync(id);
-            return download?.Status ?? DownloadStatus.Unknown;
+            return download?.Status ?? DownloadStatus.Indeterminate;
 
         }
 
@@ -225,7 +225,7 @@ namespace Syberex.Droid.Platform
             await _dataService.RemoveDownlaodAsync(id);
             // Uses reference id -1 and status Unknown to tell subscribers that the row no longer
             // exists.
-            PublishStatusChangedMessage(id, -1, DownloadStatus.Unknown, string.Empty);
+            PublishStatusChangedMessage(id, -1, DownloadStatus.Indeterminate, string.Empty);
             var localFilePath = FileHelper.GetLocalFileFullPath(id.ToString());
             if (File.Exists(localFilePath))
             {

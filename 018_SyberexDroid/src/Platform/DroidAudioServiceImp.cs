@@ -20,13 +20,9 @@ using Syberex.Core.Messages;
 using Torrorex.Shared.Api.Helpers;
 using MvvmCross.Droid.Shared.Caching;
 using Peltetix.Plugins.Dialogs.Core.Configs;
-using Syberex.Core.Interfaces;
-using Syberex.Droid.Collection;
 using System.Net.Http;
-using Peltetix.Plugins.Dialogs.Droid.Configs;
 using MvvmCross.Platform.Droid;
 using MvvmCross.Droid.Shared.Presenter;
-using Peltetix.Plugins.VersionManager.Droid;
 using MvvmCross.Core.ViewModels;
 
 namespace Syberex.Droid.Platform
@@ -102,7 +98,7 @@ namespace Syberex.Droid.Platform
                 // CurrentTrack in the meantime, this older result overwrites its status.
                 CurrentTrack.DownloadStatus = t.Result;
 
-                if (CurrentTrack.DownloadStatus == Syberex.DataAccess.Models.DownloadStatus.Downloaded)
+                if (CurrentTrack.DownloadStatus == Syberex.DataAccess.Models.DownloadStatus.Completed)
                 {
                     // A Downloaded status alone is not trusted: the local file can be deleted
                     // outside the app, and only an existing file switches the track to offline

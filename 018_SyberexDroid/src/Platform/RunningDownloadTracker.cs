@@ -9,7 +9,6 @@ using Peltetix.Plugins.Dialogs.Core.Contracts;
 using Peltetix.Plugins.Dialogs.Core.Enums;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Plugins.Messenger;
-using Syberex.Core.Common;
 using Syberex.Core.Messages;
 using Syberex.Core.Services;
 using Syberex.DataAccess;
@@ -95,7 +94,7 @@ namespace Syberex.Droid.Platform
          
             switch (m.NewStatus)
             {
-                case DownloadStatus.Download:
+                case DownloadStatus.Running:
                     {
                         // A second Download message for the download already being tracked is
                         // ignored; one for any other download throws, since only one download is
@@ -112,18 +111,18 @@ namespace Syberex.Droid.Platform
 
                         break;
                     }
-                case DownloadStatus.Pause:
+                case DownloadStatus.Paused:
                     {
                         // Pause only sets the flag; the timer keeps polling so it can notice when
                         // the system download resumes.
                         _paused = true;
                         break;
                     }
-                case DownloadStatus.Cancelled:
+                case DownloadStatus.Indeterminate:
                 case DownloadStatus.Completed:
-                case DownloadStatus.Error:
-                case DownloadStatus.BwError:
-                case DownloadStatus.Update:
+                case DownloadStatus.Failed:
+                case DownloadStatus.NotDownloaded:
+                case DownloadStatus.Pending:
                     {
                         // Terminal or update messages for some other download leave the current
                         // tracking untouched.
@@ -186,7 +185,7 @@ namespace Syberex.Droid.Platform
             var downloadStatus = result.Item1;
             switch (downloadStatus)
             {
-                case DownloadStatus.Download:
+                case DownloadStatus.Running:
                     {
                         // The first Download status seen after a pause syncs the stored state
                         // once, then clears the flag so later ticks only publish progress.
@@ -199,7 +198,7 @@ namespace Syberex.Droid.Platform
                         _messenger.Publish(new DownloadProgressChangedMessage(this, _downloadId, result.Item2));
                         break;
                     }
-                case DownloadStatus.Error:
+                case DownloadStatus.Failed:
                     {
                         // The sync runs only while tracking, because Stop may already have reset
                         // the reference id.
@@ -210,7 +209,7 @@ namespace Syberex.Droid.Platform
                         Stop();
                         break;
                     }
-                case DownloadStatus.Pause:
+                case DownloadStatus.Paused:
                     {
                         // Pause syncs only if the tracker was not already marked paused; the flag
                         // is left as it is here.
@@ -233,7 +232,7 @@ namespace Syberex.Droid.Platform
             if (_trackingDownloadRefId <= 0) throw new ArgumentException("Unexpected reference id");
 
             var dq = CreateDownloadQuery(refId);
-            if ((dq == null) || !dq.MoveToFirst()) return new System.Tuple<DownloadStatus, int>(DownloadStatus.Error, 0);
+            if ((dq == null) || !dq.MoveToFirst()) return new System.Tuple<DownloadStatus, int>(DownloadStatus.Failed, 0);
             var downloadStatus = (Android.App.DownloadStatus)dq.GetInt(dq.GetColumnIndex("status"));
             int bytes_so_far = dq.GetInt(dq.GetColumnIndex(Android.App.DownloadManager.ColumnBytesDownloadedSoFar));
             int total_size = dq.GetInt(dq.GetColumnIndex(Android.App.DownloadManager.ColumnTotalSizeBytes));
@@ -254,7 +253,7 @@ namespace Syberex.Droid.Platform
             // -1 means the system has no record of this download, so it is stored as an error.
             if (systemDownStatus == -1)
             {
-                await _downloadManager.UpdateDownloadStatus(download, DownloadStatus.Error);
+                await _downloadManager.UpdateDownloadStatus(download, DownloadStatus.Failed);
                 return;
             }
 
@@ -272,7 +271,7 @@ namespace Syberex.Droid.Platform
                     break;
                 case Android.App.DownloadStatus.Failed:
                     {
-                        await _downloadManager.UpdateDownloadStatus(download, DownloadStatus.Error, DownloadHelper.GetErrorMessage(GetSystemDownStatus(download.ReferenceId),download.ReferenceId));
+                        await _downloadManager.UpdateDownloadStatus(download, DownloadStatus.Failed, DownloadHelper.GetErrorMessage(GetSystemDownStatus(download.ReferenceId),download.ReferenceId));
                         break;
                     }
                 default: break;
@@ -297,14 +296,14 @@ namespace Syberex.Droid.Platform
         /// </summary>
         private int GetSystemDownStatus(long refId)
         {
-            DownloadManager.Query ImageDownloadQuery = new DownloadManager.Query();
+            Android.App.DownloadManager.Query ImageDownloadQuery = new Android.App.DownloadManager.Query();
             ImageDownloadQuery.SetFilterById(refId);
 
             var dq = _systemDownloadManager.InvokeQuery(ImageDownloadQuery);
 
             if ((dq != null) && dq.MoveToFirst())
             {
-                var statusColumnIndex = dq.GetColumnIndex(DownloadManager.ColumnStatus);
+                var statusColumnIndex = dq.GetColumnIndex(Android.App.DownloadManager.ColumnStatus);
                 return dq.GetInt(statusColumnIndex);
             }
 

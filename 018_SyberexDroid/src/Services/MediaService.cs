@@ -423,7 +423,7 @@ namespace Syberex.Droid.Services
                         Mvx.Resolve<InAppBilling.Core.Abstracts.ILicenseManager>()?.IncreaseTrialUsageCountAsync();
                         license = "Trial";
                     }
-                    Mvx.Resolve<Torrorex.Shared.Api.Services.Contracts.ITorrorexReportingRestService>()?.TryRegisterAction(Torrorex.Shared.Enums.UserActions.c_voice, license, currentTrack.ContentWrapper.Content.Id, currentTrack.ContentWrapper.Content.ParentId);
+                    Mvx.Resolve<global::Torrorex.Shared.Api.Services.Contracts.ITorrorexReportingRestService>()?.TryRegisterAction(global::Torrorex.Shared.Enums.UserActions.VisitContent_Audio, license, currentTrack.ContentWrapper.Content.Id, currentTrack.ContentWrapper.Content.ParentId);
                 }
             };
             _player.Completion += (sender, args) =>

@@ -11,9 +11,7 @@ using MvvmCross.Binding.BindingContext;
 using MvvmCross.Droid.Support.V7.RecyclerView;
 using MvvmCross.Droid.Views;
 using Syberex.Common;
-using Syberex.Core.Messaging.Messages;
 using Syberex.Core.ViewModels;
-using Peltetix.Persian;
 
 namespace Syberex.Droid.Views
 {
@@ -34,6 +32,9 @@ namespace Syberex.Droid.Views
 			recyclerView.SetItemAnimator(new DefaultItemAnimator());
 			// A fixed size lets item changes skip relaying out the whole recycler view.
 			recyclerView.HasFixedSize = true;
+			// A long press removes the download; its id is its content's id.
+			recyclerView.Adapter.ItemLongClick = new MvvmCross.Core.ViewModels.MvxCommand<global::Torrorex.Cross.Core.PModels.ContentWrapper<global::Torrorex.DataAccess.Models.MediaContent>>(
+				item => ViewModel.RemoveSelectedCommand.Execute(new Syberex.DataAccess.Models.Download { Id = item.Content.Id, MadahiId = item.Content.Id }));
 		}
 
 		protected override int GetContentResourceId()

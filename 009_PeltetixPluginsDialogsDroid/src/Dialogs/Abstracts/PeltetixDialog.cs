@@ -72,7 +72,7 @@ namespace Peltetix.Plugins.Dialogs.Droid.Dialogs.Abstracts
         {
             // Only the positive action sends typed text, and that happens only when an input field
             // was set.
-            PublishDialogFragmentResultMessage(Core.Enums.DialogActions.Posistive, InputTextView?.Text);
+            PublishDialogFragmentResultMessage(Core.Enums.DialogActions.Positive, InputTextView?.Text);
             Dismiss();
         }
 
@@ -130,7 +130,7 @@ namespace Peltetix.Plugins.Dialogs.Droid.Dialogs.Abstracts
         {
             base.OnCancel(dialog);
             // Sends a Cancel result as well as running the base cancel handling.
-            PublishDialogFragmentResultMessage(Core.Enums.DialogActions.Cancel, null);
+            PublishDialogFragmentResultMessage(Core.Enums.DialogActions.dismiss, null);
         }
     }
 }

@@ -10,7 +10,6 @@ using MvvmCross.Binding.Droid.BindingContext;
 using MvvmCross.Droid.Shared.Attributes;
 using MvvmCross.Droid.Support.V7.RecyclerView;
 using MvvmCross.Plugins.Messenger;
-using Syberex.Core.Messaging.Messages;
 using Syberex.Core.ViewModels;
 using Syberex.Droid.Controls;
 using Syberex.Droid.Enums;

@@ -11,6 +11,7 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using MvvmCross.Core.Views;
 using MvvmCross.Platform;
+using MvvmCross.Core.Platform;
 using MvvmCross.Platform.Core;
 
 namespace MvvmCross.Core.ViewModels
@@ -88,35 +89,6 @@ namespace MvvmCross.Core.ViewModels
         public MvxViewModelRequest(IMvxBundle parameterBundle, IMvxBundle presentationBundle, MvxRequestedBy requestedBy)
             : base(typeof(TViewModel), parameterBundle, presentationBundle, requestedBy)
         {
-        }
-    }
-
-    public static class MvxSimplePropertyDictionaryExtensionMethods
-    {
-        /// <summary>The public readable properties of an object as strings, as navigation carries them.</summary>
-        public static IDictionary<string, string> ToSimplePropertyDictionary(this object input)
-        {
-            if (input == null)
-                return new Dictionary<string, string>();
-            return input.GetType().GetProperties().Where(p => p.CanRead && p.GetIndexParameters().Length == 0)
-                .ToDictionary(p => p.Name, p => Convert.ToString(p.GetValue(input), System.Globalization.CultureInfo.InvariantCulture));
-        }
-
-        /// <summary>Builds an object of the given type from such a dictionary, as a view model's Init receives it.</summary>
-        public static object Read(this IDictionary<string, string> data, Type type)
-        {
-            var result = Activator.CreateInstance(type);
-            foreach (var property in type.GetProperties().Where(p => p.CanWrite))
-            {
-                string text;
-                if (data == null || !data.TryGetValue(property.Name, out text) || text == null)
-                    continue;
-                var target = Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
-                property.SetValue(result, target.IsEnum
-                    ? Enum.Parse(target, text)
-                    : Convert.ChangeType(text, target, System.Globalization.CultureInfo.InvariantCulture));
-            }
-            return result;
         }
     }
 
@@ -315,5 +287,41 @@ namespace MvvmCross.Core.Views
     {
         bool ShowViewModel(MvxViewModelRequest request);
         bool ChangePresentation(MvxPresentationHint hint);
+    }
+}
+
+namespace MvvmCross.Core.Platform
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Linq;
+
+    public static class MvxSimplePropertyDictionaryExtensionMethods
+    {
+        /// <summary>The public readable properties of an object as strings, as navigation carries them.</summary>
+        public static IDictionary<string, string> ToSimplePropertyDictionary(this object input)
+        {
+            if (input == null)
+                return new Dictionary<string, string>();
+            return input.GetType().GetProperties().Where(p => p.CanRead && p.GetIndexParameters().Length == 0)
+                .ToDictionary(p => p.Name, p => Convert.ToString(p.GetValue(input), System.Globalization.CultureInfo.InvariantCulture));
+        }
+
+        /// <summary>Builds an object of the given type from such a dictionary, as a view model's Init receives it.</summary>
+        public static object Read(this IDictionary<string, string> data, Type type)
+        {
+            var result = Activator.CreateInstance(type);
+            foreach (var property in type.GetProperties().Where(p => p.CanWrite))
+            {
+                string text;
+                if (data == null || !data.TryGetValue(property.Name, out text) || text == null)
+                    continue;
+                var target = Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
+                property.SetValue(result, target.IsEnum
+                    ? Enum.Parse(target, text)
+                    : Convert.ChangeType(text, target, System.Globalization.CultureInfo.InvariantCulture));
+            }
+            return result;
+        }
     }
 }
