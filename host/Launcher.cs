@@ -31,7 +31,7 @@ namespace Zakeran.Host
         public void Settle(int quietMillis = 400) => Instrumentation.WaitForIdleSync(quietMillis, 20000);
 
         private static string Name(View view)
-            => view.Id > 0 ? ActivityThread.Resources.GetResourceEntryName(view.Id, "id") ?? view.Id.ToString() : null;
+            => view.Id > 0 ? ActivityThread.Resources.GetResourceEntryName(view.Id, "id") : null;
 
         /// <summary>The screen in front: the top activity's title and views, then any dialog, new toasts and intents.</summary>
         public string Screen()

@@ -29,7 +29,13 @@ namespace Android.Support.V7.App
     {
         public ActionBar SupportActionBar { get; private set; }
 
-        public void SetSupportActionBar(Android.Support.V7.Widget.Toolbar toolbar) => SupportActionBar = toolbar.ActionBar;
+        /// <summary>The toolbar becomes the action bar, titled with the activity's label until the app sets a title.</summary>
+        public void SetSupportActionBar(Android.Support.V7.Widget.Toolbar toolbar)
+        {
+            SupportActionBar = toolbar.ActionBar;
+            if (string.IsNullOrEmpty(SupportActionBar.Title))
+                SupportActionBar.Title = Resources.Resolve(((ActivityAttribute)Attribute.GetCustomAttribute(GetType(), typeof(ActivityAttribute)))?.Label);
+        }
     }
 
     public class AppCompatDialogFragment : DialogFragment

@@ -208,7 +208,8 @@ namespace MvvmCross.Droid.Support.V7.RecyclerView
                 var old = Adapter;
                 if (old != null && value != null)
                 {
-                    value.ItemTemplateId = old.ItemTemplateId;
+                    if (value.ItemTemplateId == 0)
+                        value.ItemTemplateId = old.ItemTemplateId;
                     value.ItemClick = old.ItemClick;
                     value.ItemLongClick = old.ItemLongClick;
                     value.BindingContext = value.BindingContext ?? old.BindingContext;
@@ -349,7 +350,8 @@ namespace MvvmCross.Binding.Droid.Views
                 var old = (MvxAdapter)base.Adapter;
                 if (old != null && value != null)
                 {
-                    value.ItemTemplateId = old.ItemTemplateId;
+                    if (value.ItemTemplateId == 0)
+                        value.ItemTemplateId = old.ItemTemplateId;
                     value.ItemsSource = old.ItemsSource;
                     old.ItemsSource = null;
                 }
