@@ -52,7 +52,7 @@ namespace Zakeran.Host
                 if (menu != null && menu.Size() > 0)
                     text.AppendLine("menu: " + string.Join(", ", Enumerable.Range(0, menu.Size()).Select(i => menu.GetItem(i))
                         .Where(i => i.IsVisible).Select(i => $"[{ActivityThread.Resources.GetResourceEntryName(i.ItemId, "id")}] {i.TitleFormatted}")));
-                foreach (var dialog in ActivityThread.Dialogs)
+                foreach (var dialog in ActivityThread.ShownDialogs)
                 {
                     text.AppendLine("== dialog");
                     if (dialog.ContentView != null)
@@ -64,6 +64,9 @@ namespace Zakeran.Host
                         text.AppendLine("toast: " + toast);
                     _toastsShown = ActivityThread.Toasts.Count;
                 }
+                lock (ActivityThread.Notifications)
+                    foreach (var notification in ActivityThread.Notifications)
+                        text.AppendLine($"notification: {notification.ContentTitle}: {notification.ContentText}");
                 foreach (var intent in ActivityThread.ExternalIntents.Skip(_intentsShown))
                     text.AppendLine($"opened outside the app: {intent.Action} {intent.Data}");
                 _intentsShown = ActivityThread.ExternalIntents.Count;
@@ -90,13 +93,16 @@ namespace Zakeran.Host
                     line.Add($"{(check.Checked ? "on" : "off")} {check.Text}");
                     break;
                 case TextView label when !string.IsNullOrEmpty(label.Text):
-                    line.Add(label.Text);
+                    line.Add(label.Text.Trim().Replace("\n", " / "));
                     break;
                 case ProgressBar progress:
                     line.Add(progress.Indeterminate ? "(busy)" : $"({progress.Progress}/{progress.Max})");
                     break;
-                case ImageView image when !string.IsNullOrEmpty(view.ContentDescription):
-                    line.Add($"({view.ContentDescription})");
+                case ImageView image:
+                    if (!string.IsNullOrEmpty(view.ContentDescription))
+                        line.Add($"({view.ContentDescription})");
+                    if (image.DrawableName != null)
+                        line.Add($"<{Path.GetFileName(image.DrawableName)}>");
                     break;
             }
             if (!view.Enabled)
@@ -131,11 +137,19 @@ namespace Zakeran.Host
                     yield return child;
         }
 
+        /// <summary>The view shown with this id, in the dialog in front if there is one (it takes all touches);
+        /// "outer/inner" names one inside another.</summary>
         private static View Find(string name)
         {
-            var roots = ActivityThread.Dialogs.Select(d => d.ContentView).Where(v => v != null).Reverse()
-                .Concat(new[] { ActivityThread.TopActivity?.Window.DecorView }).Where(v => v != null);
-            return roots.SelectMany(Shown).FirstOrDefault(v => Name(v) == name) ?? throw new ArgumentException($"no view [{name}] on the screen");
+            var dialog = ActivityThread.ShownDialogs.LastOrDefault();
+            var views = Shown(dialog != null ? dialog.ContentView : ActivityThread.TopActivity.Window.DecorView);
+            View found = null;
+            foreach (var part in name.Split('/'))
+            {
+                found = views.FirstOrDefault(v => Name(v) == part) ?? throw new ArgumentException($"no view [{name}] on the screen");
+                views = Shown(found).Skip(1);
+            }
+            return found;
         }
 
         /// <summary>Carries out one line of input and returns the screen after it.</summary>
@@ -158,7 +172,7 @@ namespace Zakeran.Host
 
         private static void Run(string[] words)
         {
-            var activity = ActivityThread.TopActivity;
+            var activity = ActivityThread.TopActivity ?? throw new InvalidOperationException("the app is closed");
             switch (words[0])
             {
                 case "tap" when words.Length == 2:
@@ -198,7 +212,7 @@ namespace Zakeran.Host
                     Instrumentation.PressBack();
                     break;
                 default:
-                    throw new ArgumentException("commands: tap <id> [item], hold <id> <item>, type <id> <text>, search <text>, menu <id>, home, scroll <id>, back, wait <seconds>, quit");
+                    throw new ArgumentException("commands (<id> may be outer/inner): tap <id> [item], hold <id> <item>, type <id> <text>, search <text>, menu <id>, home, scroll <id>, back, wait <seconds>, quit");
             }
         }
     }

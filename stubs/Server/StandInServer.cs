@@ -247,8 +247,12 @@ namespace Zakeran.StandInServer
                     return Results.File(SilentMp3(content.Time), "audio/mpeg");
                 var release = Store.Apps.FirstOrDefault(a => new Uri(a.DownloadUrl).AbsolutePath.Trim('/') == path);
                 if (release != null)
-                    return Results.File(System.Text.Encoding.UTF8.GetBytes($"package {release.AppId} version {release.VersionName}"),
-                        "application/vnd.android.package-archive");
+                {
+                    // A package of the size the version check announces (in megabytes), named in its first bytes.
+                    var package = new byte[(int)(release.FileSize * 1024 * 1024)];
+                    System.Text.Encoding.UTF8.GetBytes($"package {release.AppId} version {release.VersionName}").CopyTo(package, 0);
+                    return Results.File(package, "application/vnd.android.package-archive");
+                }
                 return Results.NotFound();
             });
         }

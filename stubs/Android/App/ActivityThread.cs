@@ -33,6 +33,8 @@ namespace Android.App
         public static List<Activity> Activities { get; } = new List<Activity>();
         public static Activity TopActivity => Activities.LastOrDefault();
         public static List<Dialog> Dialogs { get; } = new List<Dialog>();
+        /// <summary>The dialogs over the top activity's window (those of activities behind it are hidden with them).</summary>
+        public static IEnumerable<Dialog> ShownDialogs => Dialogs.Where(d => !(d.Context is Activity owner) || owner == TopActivity);
         public static List<string> Toasts { get; } = new List<string>();
         public static List<Notification> Notifications { get; } = new List<Notification>();
         /// <summary>Intents the device handed to other apps (a browser for web addresses).</summary>
@@ -311,7 +313,7 @@ namespace Android.App
         /// <summary>The back key: an open dialog is cancelled, else the top activity handles it.</summary>
         public static void PressBack() => RunOnMainSync(() =>
         {
-            var dialog = ActivityThread.Dialogs.LastOrDefault();
+            var dialog = ActivityThread.ShownDialogs.LastOrDefault();
             if (dialog != null)
             {
                 if (dialog.Cancelable)

@@ -262,10 +262,15 @@ namespace Android.Content.Res
         public Android.Util.DisplayMetrics DisplayMetrics { get; } = new Android.Util.DisplayMetrics();
         public Configuration Configuration { get; } = new Configuration();
 
+        /// <summary>The Resource class's nested class for a resource type: anim is Animation, dimen Dimension.</summary>
+        private static bool Holds(Type nested, string type)
+            => string.Equals(nested.Name, type switch { "anim" => "Animation", "dimen" => "Dimension", "attr" => "Attribute", "bool" => "Boolean", _ => type },
+                StringComparison.OrdinalIgnoreCase);
+
         /// <summary>The name a resource id has in the app's Resource class, for a type such as "layout".</summary>
         public string GetResourceEntryName(int id, string type)
         {
-            var names = _resourceClass?.GetNestedTypes().Where(t => string.Equals(t.Name, type, StringComparison.OrdinalIgnoreCase))
+            var names = _resourceClass?.GetNestedTypes().Where(t => Holds(t, type))
                 .SelectMany(t => t.GetFields(BindingFlags.Public | BindingFlags.Static))
                 .Where(f => f.FieldType == typeof(int) && (int)f.GetValue(null) == id).Select(f => f.Name).ToList() ?? new List<string>();
             return names.FirstOrDefault(n => FindFile(type, n) != null) ?? names.FirstOrDefault();
@@ -277,7 +282,7 @@ namespace Android.Content.Res
 
         public int GetIdentifier(string name, string defType, string defPackage)
         {
-            var field = _resourceClass?.GetNestedTypes().FirstOrDefault(t => string.Equals(t.Name, defType, StringComparison.OrdinalIgnoreCase))
+            var field = _resourceClass?.GetNestedTypes().FirstOrDefault(t => Holds(t, defType))
                 ?.GetField(name, BindingFlags.Public | BindingFlags.Static);
             return field == null ? 0 : (int)field.GetValue(null);
         }

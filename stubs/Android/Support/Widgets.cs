@@ -421,9 +421,11 @@ namespace Android.Support.V4.View
         private readonly List<Action> _changes = new List<Action>();
         private Java.Lang.IRunnable _endAction;
 
+        /// <summary>As on Android, the animation starts by itself on the next turn of the main thread.</summary>
         internal ViewPropertyAnimatorCompat(View view)
         {
             _view = view;
+            Android.OS.Looper.MainLooper.Post(Run);
         }
 
         public ViewPropertyAnimatorCompat SetDuration(long value) => this;
@@ -437,13 +439,16 @@ namespace Android.Support.V4.View
         public ViewPropertyAnimatorCompat Alpha(float value) { _changes.Add(() => _view.Alpha = value); return this; }
         public ViewPropertyAnimatorCompat WithEndAction(Java.Lang.IRunnable runnable) { _endAction = runnable; return this; }
 
-        /// <summary>The animation runs to its end on the next turn of the main thread.</summary>
-        public void Start() => Android.OS.Looper.MainLooper.Post(() =>
+        public void Start()
+        {
+        }
+
+        private void Run()
         {
             foreach (var change in _changes)
                 change();
             _endAction?.Run();
-        });
+        }
     }
 
     public static class ViewCompat

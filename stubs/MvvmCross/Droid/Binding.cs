@@ -206,7 +206,7 @@ namespace MvvmCross.Binding.BindingContext
             }
             catch (Exception ex)
             {
-                MvxTrace.Warning("binding to {0} failed: {1}", _target.GetType().Name, ex.Message);
+                MvxTrace.Warning("binding to {0} failed: {1}", _target.GetType().Name, (ex.InnerException ?? ex).ToString());
             }
             finally
             {
