@@ -20,10 +20,16 @@ namespace Zakeran.Host
         private int _toastsShown;
         private int _intentsShown;
 
-        /// <summary>Installs the app from this program's folder and taps its icon.</summary>
+        /// <summary>Installs the app from this program's folder and taps its icon; once installed, taps the icon again.</summary>
         public void Start()
         {
-            Instrumentation.Launch(typeof(Syberex.Droid.Setup).Assembly, AppContext.BaseDirectory);
+            if (ActivityThread.AppAssembly == null)
+                Instrumentation.Launch(typeof(Syberex.Droid.Setup).Assembly, AppContext.BaseDirectory);
+            else
+                Instrumentation.RunOnMainSync(() => Application.Context.StartActivity(new Android.Content.Intent(Application.Context, ActivityThread.MainLauncher)));
+            // The splash screen stays until the app's setup, away from the main thread, has started the app.
+            for (var i = 0; i < 300 && (ActivityThread.TopActivity == null || ActivityThread.TopActivity.GetType() == ActivityThread.MainLauncher); i++)
+                System.Threading.Thread.Sleep(100);
             Settle();
         }
 
