@@ -147,6 +147,7 @@ namespace Zakeran.Tests
         public void A02_MadahanList_SearchesByNameAndOpensAMadah()
         {
             Home();
+            Until($"[madah_name] {Performer1} | [madah_new_count] 45");
             var found = Do("search دو");
             Assert.Contains("مداح نمونه دو", found);
             Assert.Equal(1, Items(found));
@@ -314,6 +315,8 @@ namespace Zakeran.Tests
         [Fact]
         public void A11_MainMenu_RateUsOtherAppsAndTelegramGoToTheirApps()
         {
+            Assert.Contains("[txt_content] " + Path.Combine(Android.OS.Environment.ExternalStorageDirectory.Path, "Android/data/net.selneto.zakeran/files/Download"),
+                Menu(9, "مسیر فایل های دانلود شده"));
             Assert.Contains("احتمالا برنامه بازار بر روی دستگاه شما نصب نمی باشد.", Menu(11, "== dialog"));
             Assert.Contains("برنامه تلگرام بر روی دستگاه شما نصب نمی باشد.", Menu(12, "== dialog"));
 
