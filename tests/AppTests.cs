@@ -202,16 +202,36 @@ namespace Zakeran.Tests
 
             Assert.Contains("<speaker_1_play>", Do("tap apv_play_btn", "<speaker_1_play>"));
             Assert.Contains("<pull_2_pause>", Do("tap apv_play_btn", "<pull_2_pause>"));
-            var before = Position(Screen());
-            var after = Position(Do("tap apv_fast_forward_btn"));
-            Assert.True(after > before, $"forward went from {before} to {after}");
-            Assert.True(Position(Do("tap apv_rewind_btn")) < after);
+            var before = Position();
+            Do("tap apv_fast_forward_btn");
+            Assert.True(PositionSoon(p => p > before + 10000), $"forward did not go on from {before}");
+            var after = Position();
+            Do("tap apv_rewind_btn");
+            Assert.True(PositionSoon(p => p < after - 5000), $"rewind did not go back from {after}");
 
             Assert.DoesNotContain("[player]", Do("tap apv_close_btn"));
         }
 
-        private static int Position(string screen)
-            => int.Parse(screen.Split('\n').Last(l => l.Contains("[apv_progress]")).Split('(', '/')[1]);
+        private bool PositionSoon(Func<int, bool> condition)
+        {
+            for (var i = 0; i < 30; i++, Thread.Sleep(100))
+                if (condition(Position()))
+                    return true;
+            return false;
+        }
+
+        /// <summary>The player's position in milliseconds, once it shows one (not busy).</summary>
+        private int Position()
+        {
+            for (var i = 0; i < 100; i++)
+            {
+                var shown = Screen().Split('\n').LastOrDefault(l => l.Contains("[apv_progress] (") && char.IsDigit(l.Split('(')[1][0]));
+                if (shown != null)
+                    return int.Parse(shown.Split('(', '/')[1]);
+                Thread.Sleep(100);
+            }
+            throw new XunitException("the player showed no position");
+        }
 
         [Fact]
         public void A06_Downloads_QueueShowsProgressAndCancels_DownloadedListPlaysAndRemoves()

@@ -165,8 +165,21 @@ namespace Android.Support.V7.Widget
             _adapter = adapter;
             if (adapter != null)
                 adapter.Observer = this;
-            Rebind();
+            RequestRebind();
             return adapter;
+        }
+
+        private int _rebindRequested;
+
+        /// <summary>As Android lays out on the main thread's next turn, the items' views are made then, once for all changes before it.</summary>
+        internal void RequestRebind()
+        {
+            if (System.Threading.Interlocked.Exchange(ref _rebindRequested, 1) == 0)
+                Android.OS.Looper.MainLooper.Post(() =>
+                {
+                    _rebindRequested = 0;
+                    Rebind();
+                });
         }
 
         public void SetLayoutManager(LayoutManager layout)
@@ -232,7 +245,7 @@ namespace Android.Support.V7.Widget
             {
             }
 
-            public void NotifyDataSetChanged() => Observer?.Rebind();
+            public void NotifyDataSetChanged() => Observer?.RequestRebind();
             public void NotifyItemInserted(int position) => NotifyDataSetChanged();
             public void NotifyItemRemoved(int position) => NotifyDataSetChanged();
             public void NotifyItemChanged(int position) => NotifyDataSetChanged();
