@@ -381,8 +381,9 @@ namespace Zakeran.Tests
             Assert.Contains("در حال دانلود نسخه جدید برنامه", Do("tap btn_positive", "در حال دانلود نسخه جدید برنامه"));
             Until("[progress] (");
             var update = Path.Combine(Android.OS.Environment.DataRoot, "data", "net.selneto.zakeran", "cache", "net.selneto.zakeran_V14.apk");
-            for (var i = 0; i < 100 && Screen().Contains("== dialog"); i++)
+            for (var i = 0; i < 100 && (!File.Exists(update) || Screen().Contains("== dialog")); i++)
                 Thread.Sleep(200);
+            Assert.DoesNotContain("== dialog", Screen());
             Assert.Equal(1572864, new FileInfo(update).Length);
             Assert.StartsWith("package 3 version 2.1", File.ReadAllText(update));
         }
