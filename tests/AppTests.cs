@@ -281,7 +281,7 @@ namespace Zakeran.Tests
         private string SmsCode() => TestServer.Store.SentSms.Last().Item2.Split(' ').Last();
 
         [Fact]
-        public void A08_Activation_RefusesAWrongCodeAndRegisterOpensThePortal()
+        public void A08_Activation_RefusesAWrongPasswordAndAWrongCodeAndRegisterOpensThePortal()
         {
             Menu(4, "[fab_score]");
             Do("tap fab_score", "== ActivationActivity");
@@ -290,6 +290,11 @@ namespace Zakeran.Tests
             Assert.Contains("opened outside the app: android.intent.action.VIEW http://portal.example/user/register/", Do("tap btn_register"));
 
             Do("type etUserName user1");
+            Do("type etPass wrong");
+            Do("tap btnActivate", "[etxt_number]");
+            Do("type etxt_number 09120000000");
+            Assert.Contains("[txt_content] - Validate MobileNumber - Server Error", Do("tap btn_positive", "Server Error"));
+            Do("tap btn_nuteral");
             Do("type etPass pass1");
             Do("tap btnActivate", "[etxt_number]");
             Do("type etxt_number 09120000000");

@@ -9,6 +9,7 @@ using System.Threading.Tasks;
 using Syberex.DataAccess.Api;
 using Torrorex.Shared.Models.Account;
 using Torrorex.Shared.Api.Services.Contracts;
+using Torrorex.Shared.Api.Exceptions;
 using System.Text;
 using Peltetix.Plugins.Dialogs.Core.Responses;
 
@@ -73,8 +74,8 @@ namespace Syberex.Core.ViewModels
         private bool CanActivateExecute() => !IsBusy;
 
         /// <summary>
-        /// async void, so any exception other than TorrorexActivationProcessException escapes this
-        /// handler instead of reaching the error dialog.
+        /// async void: a TorrorexActivationProcessException or a refusal from the server
+        /// (ServerSideException) reaches the error dialog; any other exception escapes this handler.
         /// </summary>
         async void ActivateExecute()
         {
@@ -86,6 +87,11 @@ namespace Syberex.Core.ViewModels
             catch (TorrorexActivationProcessException exception)
             {
                 errorList.Add(exception.Message);
+            }
+            catch (ServerSideException)
+            {
+                IsBusy = false;
+                errorList.Add("Validate MobileNumber - Server Error");
             }
 
             var result = GetFormattedErrorMessage(errorList);
@@ -104,8 +110,7 @@ namespace Syberex.Core.ViewModels
             {
                 return;
             }
-            // IsBusy is reset only after the await returns, so if ValidateAsync throws, the screen
-            // stays busy and ActivateCommand stays disabled.
+            // If ValidateAsync throws a ServerSideException, ActivateExecute resets IsBusy.
             IsBusy = true;
             var result = await _accountService.ValidateAsync(LoginRequest.UserName, LoginRequest.Password, mobileNumber);
             IsBusy = false;
