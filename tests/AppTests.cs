@@ -163,6 +163,8 @@ namespace Zakeran.Tests
             var first = Do("tap recyclerView 0", "[content_title]");
             Assert.Equal(40, Items(first));
             Assert.Equal(45, Items(Do("scroll recyclerView", "#40 ")));
+            Do("tap btn_refresh");
+            Assert.True(Soon(() => Items(Screen()) == 40), "the refresh did not load the first page again");
 
             var filtered = Do("tap subjects 2", "[content_title]");
             var titles = filtered.Split('\n').SkipWhile(l => l.Trim() != "[recyclerView]").Where(l => l.Contains("[content_title]")).ToList();
@@ -212,10 +214,12 @@ namespace Zakeran.Tests
             Assert.DoesNotContain("[player]", Do("tap apv_close_btn"));
         }
 
-        private bool PositionSoon(Func<int, bool> condition)
+        private bool PositionSoon(Func<int, bool> condition) => Soon(() => condition(Position()));
+
+        private static bool Soon(Func<bool> condition)
         {
             for (var i = 0; i < 30; i++, Thread.Sleep(100))
-                if (condition(Position()))
+                if (condition())
                     return true;
             return false;
         }
@@ -238,6 +242,7 @@ namespace Zakeran.Tests
         {
             Home();
             Do("tap recyclerView 0", "[content_title]");
+            Instrumentation.RunOnMainSync(() => ((Syberex.Core.ViewModels.PlayerOwnerViewModel)((MvvmCross.Droid.Views.IMvxAndroidView)ActivityThread.TopActivity).ViewModel).DownloadCommand.Execute());
             Play(10);
             Do("tap apv_download_btn");
             Play(11);
@@ -268,9 +273,16 @@ namespace Zakeran.Tests
             Do("tap recyclerView 0", "[content_title]");
             Play(4);
             Do("tap apv_close_btn");
+            var data = Mvx.Resolve<Syberex.DataAccess.IDataService>();
+            for (var id = 1001; id <= 1020; id++)
+                data.InsertOrUpdateViewHistoryAsync(new Syberex.DataAccess.Models.ViewHistory { ContentId = id, ParentId = 101, Title = $"دیروز {id}", DateTime = DateTime.Now.AddDays(-1) }).Wait();
 
             var history = Menu(2, "[content_title]");
             Assert.Contains("[content_title] شب اول محرم 41", history);
+            Do("back");
+            Assert.True(Soon(() => data.GetAllViewingHistoryItems().Result.Count() == 20), "the history was not cut to twenty");
+            Assert.Contains(data.GetAllViewingHistoryItems().Result, v => v.ContentId == 1041);
+            history = Menu(2, "[content_title]");
             Do("tap btn_clear", "آیا تاریخچه مشاهدات به طور کامل پاک شود");
             Assert.Contains("[content_title]", Do("tap btn_negative"));
             Do("tap btn_clear", "[btn_positive]");
@@ -435,6 +447,7 @@ namespace Zakeran.Tests
 
             var prompt = Show(() => dialogs.ShowPromptDialog("شماره همراه", new PromptConfig { PositiveText = "تایید", NegativeText = "انصراف", InputType = typeof(int) }));
             Until("[etxt_number]");
+            Instrumentation.RunOnMainSync(() => Assert.Equal(Android.Text.InputTypes.ClassNumber, Shown(ActivityThread.ShownDialogs.Last().ContentView).OfType<Android.Widget.EditText>().Single().InputType));
             Do("type etxt_number 09121234567");
             Do("tap btn_positive");
             var answer = await prompt;
@@ -449,6 +462,9 @@ namespace Zakeran.Tests
             await shownProgress;
             Assert.DoesNotContain("== dialog", Screen());
         }
+
+        private static System.Collections.Generic.IEnumerable<Android.Views.View> Shown(Android.Views.View view)
+            => new[] { view }.Concat(view is Android.Views.ViewGroup group ? group.Children.SelectMany(Shown) : Enumerable.Empty<Android.Views.View>());
 
         [Fact]
         public void A17_PersianPreference_SwitchKeepsTheValueItsCommandSets()

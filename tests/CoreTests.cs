@@ -50,6 +50,21 @@ namespace Zakeran.Tests
         }
 
         [Fact]
+        public async Task AMadahanListThatCannotBeReadEndsEmptyAndNotBusy()
+        {
+            var app = new TestApp();
+            var folder = ((TestDatabases)Mvx.Resolve<MvvmCross.Plugins.Sqlite.IMvxSqliteConnectionFactory>()).Folder;
+            System.IO.Directory.CreateDirectory(System.IO.Path.Combine(folder, "syberex_UsrDb.sqlite"));
+            Syberex.Core.AppContext.Parents = null;
+            var madahan = app.Load<MadahanViewModel>();
+            Assert.Same(madahan.InitializationTask, await Task.WhenAny(madahan.InitializationTask, Task.Delay(10000)));
+            Assert.False(madahan.IsBusy);
+            Assert.Empty(madahan.Madahan);
+            madahan.SearchTerm = "دو";
+            Assert.Empty(madahan.Madahan);
+        }
+
+        [Fact]
         public async Task ALockedMadahLeadsToBillingUntilAPurchaseUnlocksIt()
         {
             var app = new TestApp(new LockingValues());
@@ -84,6 +99,14 @@ namespace Zakeran.Tests
             var activation = app.Load<ActivationViewModel>();
             activation.LoginRequest.UserName = "user1";
             activation.LoginRequest.Password = "pass1";
+            using (TestServer.Redirect(ClosedAddress()))
+            {
+                app.Dialogs.Answer(DialogActions.Positive, "09123334444");
+                activation.ActivateCommand.Execute();
+                await Eventually.True(() => app.Dialogs.Shown.Any(s => s.Contains("Connection Error")));
+            }
+            Assert.True(activation.ActivateCommand.CanExecute());
+
             app.Dialogs.Answer(DialogActions.Positive, " 09123334444 ")
                 .Answer(DialogActions.Positive, () => TestServer.Store.SentSms.Last().Item2.Split(' ').Last());
             activation.ActivateCommand.Execute();
@@ -96,6 +119,16 @@ namespace Zakeran.Tests
             Mvx.Resolve<IMvxMessenger>().Publish(new TorrorexScoreAnimEndedMessage(this));
             await Eventually.True(() => !score.CanAddScore && !score.IsBusy && app.Dialogs.Shown.Last().Contains((before + score.Score).ToString()));
             Assert.Equal(before + score.Score, TestServer.Store.Accounts.Single(a => a.UserName == "user1").Score);
+        }
+
+        /// <summary>An address on this machine where nothing listens.</summary>
+        private static string ClosedAddress()
+        {
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return $"http://127.0.0.1:{port}";
         }
 
         [Fact]
@@ -147,6 +180,15 @@ namespace Zakeran.Tests
             await data.InsertOrUpdateDownloadAsync(finished);
             Mvx.Resolve<IMvxMessenger>().Publish(new DownloadStatusChangedMessage(this, 3, DownloadStatus.Completed, 0, null));
             await Eventually.True(() => list.Downloads.Count == 3);
+
+            var early = Mvx.IocConstruct<DownloadedListViewModel>();
+            await data.InsertOrUpdateDownloadAsync(new Download { Id = 4, Title = "d", Status = DownloadStatus.Completed, Date = DateTime.Today });
+            Mvx.Resolve<IMvxMessenger>().Publish(new DownloadStatusChangedMessage(this, 4, DownloadStatus.Completed, 0, null));
+            early.Init();
+            await early.InitializationTask;
+            await Eventually.True(() => early.Downloads.Count(d => d.Id == 4) == 1);
+            await Task.Delay(300);
+            Assert.Equal(4, early.Downloads.Count);
         }
 
         [Fact]

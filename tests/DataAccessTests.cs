@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using MvvmCross.Platform;
 using MvvmCross.Plugins.Messenger;
 using Peltetix.Plugins.Dialogs.Core.Enums;
+using Syberex.DataAccess;
 using Syberex.DataAccess.Api;
 using Syberex.DataAccess.Messages;
 using Syberex.DataAccess.Models;
@@ -77,6 +78,28 @@ namespace Zakeran.Tests
             Assert.Equal(new[] { DbActions.Insert, DbActions.Remove }, messages.Select(m => m.Action));
             Assert.All(messages, m => Assert.Equal(1001, m.Entity.ContentId));
             GC.KeepAlive(token);
+        }
+
+        [Fact]
+        public async Task CachedPagesAreKeptPerSubjectAndAResetClearsEveryPageCached()
+        {
+            async Task Cache(int page, int subject, string title)
+            {
+                CacheHelper.CachePageAsync(5, page, new[] { new Torrorex.DataAccess.Models.MediaContent { Id = page, Title = title } }, subject);
+                for (var i = 0; i < 50 && (await CacheHelper.GetCachedPageAsync(5, page, subject)).FirstOrDefault()?.Title != title; i++)
+                    await Task.Delay(20);
+                await Task.Delay(100);
+            }
+
+            await Cache(3, 0, "page 3");
+            await Cache(1, 0, "page 1");
+            await Cache(1, 2, "subject 2, page 1");
+            Assert.Equal("page 1", (await CacheHelper.GetCachedPageAsync(5, 1, 0)).Single().Title);
+            Assert.Equal("subject 2, page 1", (await CacheHelper.GetCachedPageAsync(5, 1, 2)).Single().Title);
+
+            await CacheHelper.ResetMadahCacheAsync(5);
+            Assert.Empty(await CacheHelper.GetCachedPageAsync(5, 1, 0));
+            Assert.Empty(await CacheHelper.GetCachedPageAsync(5, 3, 0));
         }
 
         [Fact]

@@ -46,8 +46,7 @@ namespace Zakeran.Tests
                 .AppendLine("c", HyperTextBuilder.Colors.green2);
             Assert.Equal("<font color=red>a</font><br>b</br><br><font color=green2>c</font></br>", builder.ToString());
             builder.AppendLine();
-            Assert.StartsWith("<br><font color=red>a</font>", builder.ToString());
-            Assert.EndsWith("</br></br>", builder.ToString());
+            Assert.Equal("<font color=red>a</font><br>b</br><br><font color=green2>c</font></br><br></br>", builder.ToString());
             builder.Clear();
             Assert.Equal("<br>x</br>", builder.AppendLine("x").ToString());
         }
@@ -91,6 +90,30 @@ namespace Zakeran.Tests
             Assert.True(wrapper.IsFavorite);
             Assert.True(stored);
             Assert.Equal(2, changes);
+        }
+
+        [Fact]
+        public async Task ContentWrapperTellsItsViewsWhenItCanToggleAgainAndSurvivesAFailedToggle()
+        {
+            var wrapper = new ContentWrapper<MediaContent>(new MediaContent { Id = 6 });
+            var lookup = new TaskCompletionSource<bool>();
+            var raised = 0;
+            wrapper.ToggleFavoriteStateCommand.CanExecuteChanged += (s, e) => raised++;
+            var init = wrapper.InitAsync(id => lookup.Task, id => Task.FromException<bool>(new System.Net.Http.HttpRequestException()));
+            Assert.False(wrapper.ToggleFavoriteStateCommand.CanExecute(null));
+            lookup.SetResult(true);
+            await init;
+            Assert.Equal(1, raised);
+
+            wrapper.ToggleFavoriteStateCommand.Execute(null);
+            Assert.True(wrapper.IsFavorite);
+            Assert.True(wrapper.ToggleFavoriteStateCommand.CanExecute(null));
+            Assert.Equal(2, raised);
+
+            var cancelled = new ContentWrapper<MediaContent>(new MediaContent { Id = 7 });
+            var waited = cancelled.InitAsync(id => Task.FromCanceled<bool>(new System.Threading.CancellationToken(true)), id => Task.FromResult(true));
+            Assert.Same(waited, await Task.WhenAny(waited, Task.Delay(5000)));
+            Assert.True(waited.IsCanceled);
         }
 
         [Fact]

@@ -134,7 +134,7 @@ namespace Peltetix.Droid.Persian.Controls.Preferences
         /// </summary>
         protected override void OnClick(object sender, EventArgs e)
         {
-            if (SetCheckedCommand != null && SetCheckedCommand.CanExecute(_switchView.Checked))
+            if (SetCheckedCommand != null && SetCheckedCommand.CanExecute(!_switchView.Checked))
                 SetCheckedCommand.Execute(!_switchView.Checked);
         }
         #endregion

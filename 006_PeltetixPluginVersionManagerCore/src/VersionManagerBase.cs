@@ -225,7 +225,7 @@ namespace Peltetix.Plugin.VersionManager.Core
                 if (download == null)
                 {
                     var downloadRequest = new DownloadRequest($"دانلود نسخه جدید {this.GetAppName()}", string.Empty, versionInfo.DownloadUrl, new Dictionary<string, string>(), "token");
-                    var downloadFile = this.DownloadManager.CreateDownloadFile(downloadRequest, this.GetDownloadDirectory() + this.GenerateDownloadFileName(versionInfo));
+                    var downloadFile = this.DownloadManager.CreateDownloadFile(downloadRequest, $"{this.GetDownloadDirectory()}/{this.GenerateDownloadFileName(versionInfo)}");
 
                     var response = await this.DialogService.ShowConfirmDialog("به روز رسانی برنامه", NotificationHelper.GetNewUpdateMessage(versionInfo.CurrentVersionName, versionInfo.NewestVersionName), new Plugins.Dialogs.Core.Configs.ConfirmConfig
                     {

@@ -30,7 +30,7 @@ namespace Peltetix.Plugin.VersionManager.Droid
             var previousFile = DownloadManager.Queue.FirstOrDefault(x => x.DownloadUrl == downloadFile.DownloadUrl);
             if (previousFile != null)
             {
-                DownloadManager.Cancel(downloadFile);
+                DownloadManager.Cancel(previousFile);
             }
 
             // The handler is attached before Start so status changes raised while Start runs are

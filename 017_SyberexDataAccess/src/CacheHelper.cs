@@ -60,7 +60,7 @@ namespace Syberex.DataAccess
 			BlobCache.LocalMachine.InsertObject(GenerateCountKey(madahId), count);
 		}
 		/// <summary>
-		/// subjectId is not used in the key, so pages for different subjects share one cache entry.
+		/// Each subject's pages have their own cache entries.
 		/// </summary>
 		public static async Task<IList<MediaContent>> GetCachedPageAsync(int madahId, int page, int subjectId)
 		{
@@ -69,7 +69,7 @@ namespace Syberex.DataAccess
 			{
 				list = await BlobCache.LocalMachine.GetObject<IEnumerable<MediaContent>>
 				(
-					GeneratePageNumberKey(madahId, page, 0)
+					GeneratePageNumberKey(madahId, page, subjectId)
 				);
 			}
 			catch (KeyNotFoundException)
@@ -89,10 +89,10 @@ namespace Syberex.DataAccess
 		/// </summary>
 		public static async void CachePageAsync(int madahId, int page, IEnumerable<MediaContent> list, int subjectId)
 		{
-			await BlobCache.LocalMachine.InsertObject(GeneratePageNumberKey(madahId, page, 0), list);
-			// Records the page just written, not the highest; caching page 2 after page 5 leaves
-			// later pages out of reset.
-			await BlobCache.LocalMachine.InsertObject(GenerateLastCachedPageKey(madahId), page);
+			await BlobCache.LocalMachine.InsertObject(GeneratePageNumberKey(madahId, page, subjectId), list);
+			// Records the highest page cached, so caching page 2 after page 5 keeps 5 for reset.
+			var lastPage = await BlobCache.LocalMachine.GetObject<int>(GenerateLastCachedPageKey(madahId)).Catch(Observable.Return(0));
+			await BlobCache.LocalMachine.InsertObject(GenerateLastCachedPageKey(madahId), Math.Max(page, lastPage));
 		}
 		private static string GenerateCountKey(int madahId)
 		{

@@ -543,24 +543,32 @@ namespace Syberex.DataAccess
                             return;
                         }
 
-                        // The catalogue connection and the Madah table are set up only after
-                        // extraction succeeds. In SQLite.Net, CreateTable on an existing table
-                        // keeps its rows and adds any columns that are missing.
-                        _connection = ConnectionFactory.GetAsyncConnection(_dbFileName);
-                        await _connection.CreateTableAsync<Madah>();
+                        try
+                        {
+                            // The catalogue connection and the Madah table are set up only after
+                            // extraction succeeds. In SQLite.Net, CreateTable on an existing table
+                            // keeps its rows and adds any columns that are missing.
+                            _connection = ConnectionFactory.GetAsyncConnection(_dbFileName);
+                            await _connection.CreateTableAsync<Madah>();
 
-                        // The user database does not go through the extraction hook; only the
-                        // catalogue file does. Its three tables are created if absent, and
-                        // existing rows are kept.
-                        _usrConnection = ConnectionFactory.GetAsyncConnection(_userDbFileName);
-                        await _usrConnection.CreateTableAsync<Download>();
-                        await _usrConnection.CreateTableAsync<ViewHistory>();
-                        await _usrConnection.CreateTableAsync<Favorite>();
+                            // The user database does not go through the extraction hook; only the
+                            // catalogue file does. Its three tables are created if absent, and
+                            // existing rows are kept.
+                            _usrConnection = ConnectionFactory.GetAsyncConnection(_userDbFileName);
+                            await _usrConnection.CreateTableAsync<Download>();
+                            await _usrConnection.CreateTableAsync<ViewHistory>();
+                            await _usrConnection.CreateTableAsync<Favorite>();
 
-                        // Success is reported only after both connections are assigned and all
-                        // four tables exist. Code after an awaited EnsureInitialized can therefore
-                        // use _connection and _usrConnection.
-                        _initTcs.TrySetResult(true);
+                            // Success is reported only after both connections are assigned and all
+                            // four tables exist. Code after an awaited EnsureInitialized can therefore
+                            // use _connection and _usrConnection.
+                            _initTcs.TrySetResult(true);
+                        }
+                        catch (Exception exception)
+                        {
+                            // A database that cannot be opened or set up fails every caller.
+                            _initTcs.TrySetException(exception);
+                        }
                     });
 
                 return _initTcs.Task;

@@ -27,8 +27,7 @@ namespace Syberex.Droid
         public override string FullVersionSku => "zakeran_premium";
         public override string PackageName => Context.PackageName;
         public override Platforms Platform => Platforms.Android;
-        // Ends with a separator: the version manager appends the update's file name to it.
-        public override string TempDownloadsPath => Context.CacheDir.Path + "/";
+        public override string TempDownloadsPath => Context.CacheDir.Path;
         public override float VersionCode => Context.PackageManager.GetPackageInfo(PackageName, 0).VersionCode;
 
         /// <summary>The store key's segments; none ship with the app.</summary>

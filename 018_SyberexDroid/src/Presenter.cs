@@ -50,10 +50,10 @@ namespace Syberex.Droid
                 var uri = Android.Net.Uri.Parse((hint as ShowWebPagePresentationHint).Url);
                 var intent = new Intent(Intent.ActionView, uri);
 
-                // The page opens from the current top activity, so this needs an activity in the
-                // foreground.
+                // The page opens from the current top activity; with none in the foreground it
+                // does not open.
                 var currentTopActivity = Mvx.Resolve<IMvxAndroidCurrentTopActivity>().Activity;
-                currentTopActivity.StartActivity(intent);
+                currentTopActivity?.StartActivity(intent);
                 return;
             }
 

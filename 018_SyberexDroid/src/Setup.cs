@@ -284,19 +284,18 @@ namespace Syberex.Droid
         {
             await Task.Delay(800);
             string s = string.Empty;
-            if (_target?.Background != null)
+            if (_target?.Background is ColorDrawable)
             {
-                // The cast throws if the background is not a ColorDrawable.
                 var colorDrawable = (ColorDrawable)_target.Background;
                 var c = colorDrawable.Color;
-                // ToHexString of an ARGB int gives eight digits when alpha is nonzero; dropping
-                // two leaves RRGGBB, e.g. ff336699 becomes 336699.
-                s = Integer.ToHexString(c).Substring(2);
+                // ToHexString of an ARGB int drops leading zeros, so it is padded to eight digits;
+                // dropping two leaves RRGGBB, e.g. ff336699 becomes 336699.
+                s = Integer.ToHexString(c).PadLeft(8, '0').Substring(2);
 
             }
             else
                 s= string.Empty;
-           // An empty string is sent when there is no background.
+           // An empty string is sent when there is no background, or it is not a colour.
            FireValueChanged(s);
         }
 

@@ -39,10 +39,8 @@ namespace Peltetix.Cross.Core.Helpers
         /// </summary>
         public HyperTextBuilder AppendLine()
         {
-            // This wraps everything written so far, prepending "<br>" at the very start rather
-            // than adding a line at the end.
-            _stringBuilder.Insert(0, "<br>");
-            _stringBuilder.Append("</br>");
+            // An empty line at the end, in the same br pair that AppendLine(value) writes.
+            _stringBuilder.Append("<br></br>");
 
             return this;
         }

@@ -25,7 +25,7 @@ namespace Peltetix.Plugins.Dialogs.Droid.Dialogs
         private ProgressBar _progressBar;
         /// <summary>
         /// Static, so all instances share it, and each NewInstance call overwrites it.
-        /// GetRequestKey returns the key of the most recent NewInstance call, not of this instance.
+        /// GetRequestKey reads this instance's own key from its arguments instead.
         /// </summary>
         private static string _requestKey;
         private TextView _contentTextView;
@@ -79,7 +79,7 @@ namespace Peltetix.Plugins.Dialogs.Droid.Dialogs
 
         public string GetRequestKey()
         {
-            return _requestKey;
+            return Arguments.GetString(RequestKey);
         }
 
 

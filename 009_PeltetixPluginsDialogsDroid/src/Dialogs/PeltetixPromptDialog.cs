@@ -37,8 +37,8 @@ namespace Peltetix.Plugins.Dialogs.Droid.Dialogs
             arguments.PutString(PositiveButtonKey, possitiveButtonName);
             arguments.PutString(NagativeButtonKey, nagativeButtonName);
             arguments.PutString(RequestKey, requestKey);
-            // The bundle key here is the type name, and the stored value is the request key.
-            arguments.PutString(inputType.ToString(), requestKey);
+            // The requested type's name, or null when the caller named none.
+            arguments.PutString(InputTypeKey, inputType?.FullName);
             fragment.Arguments = arguments;
             return fragment;
         }
@@ -58,6 +58,9 @@ namespace Peltetix.Plugins.Dialogs.Droid.Dialogs
             FindAndSetNegativeButton(group, Arguments.GetString(NagativeButtonKey));
             // Setting InputTextView is what makes the positive button send the typed text.
             InputTextView = group.FindViewById<EditText>(Resource.Id.etxt_number);
+            // A number is typed on the number pad; any other requested type takes text.
+            if (Arguments.GetString(InputTypeKey) != null)
+                InputTextView.InputType = Arguments.GetString(InputTypeKey) == typeof(int).FullName ? Android.Text.InputTypes.ClassNumber : Android.Text.InputTypes.ClassText;
             return group;
         }
     }

@@ -138,6 +138,10 @@ namespace Peltetix.Plugins.Dialogs.Droid.Impls
                 snackbar.Dismiss();
             }
 
+            if (CurrentTopActivity == null)
+            {
+                return;
+            }
             // The enum's numeric value is passed directly as the Snackbar duration, so its values
             // must match Snackbar's length constants.
             snackbar = Snackbar.Make(CurrentTopActivity.Window.DecorView, message, (int)lenght);
@@ -157,10 +161,6 @@ namespace Peltetix.Plugins.Dialogs.Droid.Impls
             }
             snackbar.View.Background = new ColorDrawable(bkColor);
 
-            if (CurrentTopActivity == null)
-            {
-                return;
-            }
             snackbar.Show();
             _currentSnackbar = new WeakReference<Snackbar>(snackbar);
         }

@@ -79,9 +79,12 @@ namespace Torrorex.Shared.Api.Exts
             {
                 ConnectionHelper.ThrowIfNoConnection();
 
-                // The response's errors field is never read, so a server-reported error still
-                // returns whatever Count holds, zero by default.
+                // An error the server reports is thrown rather than read as a count.
                 var response = await service.FetchContentUpdatesInf(new ContentUpdatesInfRequest(appId, parentId, fromDateTime));
+                if (!string.IsNullOrEmpty(response.ServerSideException))
+                {
+                    throw new ServerSideException();
+                }
 
                 return response.Count;
             }

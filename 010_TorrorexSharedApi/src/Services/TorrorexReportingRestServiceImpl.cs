@@ -1,6 +1,7 @@
 using System;
 using System.Net.Http;
 using System.Reactive.Linq;
+using System.Reactive.Threading.Tasks;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using Akavache;
@@ -43,8 +44,9 @@ namespace Torrorex.Shared.Api.Services
 			_globals = appGlobals;
 
 			//Fetch the device Id, 0 is invalido as it is defaulted to zero if entry could not be found toether in the registry or GetObject function.
-            BlobCache.LocalMachine.GetObject<int>(DeviceServerSideIdKey)
-                .Catch(Observable.Return(default(int))).Subscribe(x => _ServerSideDeviceId = x);
+            // Kept as a task, so a report waits for this lookup before it reads or registers an id.
+            _cachedDeviceIdLookup = BlobCache.LocalMachine.GetObject<int>(DeviceServerSideIdKey)
+                .Catch(Observable.Return(default(int))).Do(x => _ServerSideDeviceId = x).ToTask();
             // Every report goes through this client, whose relative paths resolve against
             // ApiUrlBase, so that value must be an absolute URI or construction throws.
             _reportingRestService = RestService.For<IReportingApi>(new HttpClient(new NativeMessageHandler())
@@ -102,6 +104,7 @@ namespace Torrorex.Shared.Api.Services
 		/// </summary>
 		public async Task<int> GetServerSideDeviceId()
 		{
+			await _cachedDeviceIdLookup;
 			//Quit, if we have Id
 			lock (_lock)
 			{
@@ -154,6 +157,7 @@ namespace Torrorex.Shared.Api.Services
 		/// </summary>
 		private int _ServerSideDeviceId;
 		private object _lock = new object();
+		private readonly Task _cachedDeviceIdLookup;
 
 		private void SetDeviceServerSideId(int x)
 		{

@@ -74,19 +74,25 @@ namespace Torrorex.Cross.Core.PModels
 
 		private bool CanToggleFavoriteStateExecute()
 		{
-			// The command never raises CanExecuteChanged, so bound views only see this when they
-			// query it.
+			// CanExecuteChanged is raised whenever one of these flags clears.
 			return !this._isInitializing && !this._favIsBusy;
 		}
 
 		private async void ToggleFavoriteStateExecute()
 		{
-			// A throwing toggle function leaves this flag set, blocking later toggles.
+			// A toggle that fails leaves the state as it was, and the flag is cleared either way.
 			this._favIsBusy = true;
-			var state = this._toggleFavFunc(this.Content.Id);
-			var result = await state;
-			this.IsFavorite = result;
+			try
+			{
+				var state = this._toggleFavFunc(this.Content.Id);
+				var result = await state;
+				this.IsFavorite = result;
+			}
+			catch (Exception)
+			{
+			}
 			this._favIsBusy = false;
+			this.ToggleFavoriteStateCommand.RaiseCanExecuteChanged();
 		}
 
 		public Task InitAsync(Func<int, Task<bool>> isFavFunc, Func<int, Task<bool>> toggleFavFunc)
@@ -104,15 +110,21 @@ namespace Torrorex.Cross.Core.PModels
 				this._isFavFunc = isFavFunc;
 			}
 			var task = isFavFunc(this.Content.Id);
-			// A fault in the favourite lookup faults the returned task; a canceled lookup makes
-			// x.Result throw, so the task never completes.
+			// A fault in the favourite lookup faults the returned task, and a canceled lookup
+			// cancels it.
 			var t = task.ContinueWith(
 					x =>
 					{
 						this._isInitializing = false;
+						this.ToggleFavoriteStateCommand.RaiseCanExecuteChanged();
 						if (x.IsFaulted)
 						{
 							this._initTcs.SetException(x.Exception);
+							return;
+						}
+						if (x.IsCanceled)
+						{
+							this._initTcs.TrySetCanceled();
 							return;
 						}
 						this.IsFavorite = x.Result;

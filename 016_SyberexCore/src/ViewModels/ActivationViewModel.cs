@@ -74,8 +74,9 @@ namespace Syberex.Core.ViewModels
         private bool CanActivateExecute() => !IsBusy;
 
         /// <summary>
-        /// async void: a TorrorexActivationProcessException or a refusal from the server
-        /// (ServerSideException) reaches the error dialog; any other exception escapes this handler.
+        /// async void: a TorrorexActivationProcessException, a refusal from the server
+        /// (ServerSideException) or a request that fails on the way (no connection, a network error)
+        /// reaches the error dialog.
         /// </summary>
         async void ActivateExecute()
         {
@@ -92,6 +93,11 @@ namespace Syberex.Core.ViewModels
             {
                 IsBusy = false;
                 errorList.Add("Validate MobileNumber - Server Error");
+            }
+            catch (Exception)
+            {
+                IsBusy = false;
+                errorList.Add("Validate MobileNumber - Connection Error");
             }
 
             var result = GetFormattedErrorMessage(errorList);
@@ -110,7 +116,7 @@ namespace Syberex.Core.ViewModels
             {
                 return;
             }
-            // If ValidateAsync throws a ServerSideException, ActivateExecute resets IsBusy.
+            // If ValidateAsync throws, ActivateExecute resets IsBusy.
             IsBusy = true;
             var result = await _accountService.ValidateAsync(LoginRequest.UserName, LoginRequest.Password, mobileNumber);
             IsBusy = false;

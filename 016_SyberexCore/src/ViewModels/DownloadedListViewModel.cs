@@ -45,9 +45,11 @@ public class DownloadedListViewModel : ViewModelBase, IPeltetixCloseable
     private async Task AddToListAsync(int downloadId)
     {
         var download = await _dataService.GetDownloadByIdAsync(downloadId);
-        // Appended at the end, so a newly finished item follows the date-descending order only
-        // until the next InitAsync.
-        Downloads.Add(download);
+        // Waits for the first load, which may already hold the item. Appended at the end, so a
+        // newly finished item follows the date-descending order only until the next InitAsync.
+        await InitializationTask;
+        if (Downloads.All(x => x.Id != download.Id))
+            Downloads.Add(download);
     }
 
     public ObservableCollection<Download> Downloads

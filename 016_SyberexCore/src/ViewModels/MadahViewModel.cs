@@ -89,7 +89,14 @@ namespace Syberex.Core.ViewModels
 
         private async void RefreshExecute()
         {
+            // The cached pages are dropped and the recordings load again from the first page,
+            // then the topics; the refresh indicator is turned off at the end.
+            await CacheHelper.ResetMadahCacheAsync(_madahId);
+            _requestNumber = 1;
+            _allFetched = false;
+            await ReloadMadahiesAsync(_currentCts.Token, false);
             await LoadSubjectsAsync(_currentSubjectsCts.Token, true);
+            IsRefreshing = false;
         }
 
         public bool IsLoading
@@ -361,12 +368,12 @@ namespace Syberex.Core.ViewModels
                 var madahies =
                     await
                         FetchContents(_madah.Id, _requestNumber, _currentSubjectId, true, cancellationToken);
-                // _allFetched is set before the cancellation check. A cancelled reload can
-                // therefore still set it, until a topic change resets it.
+                // A cancelled reload stops here, before it marks the list fully fetched or ends
+                // the loading that a newer reload has started.
+                cancellationToken.ThrowIfCancellationRequested();
                 if (madahies.Count() < _loadingCount)
                     _allFetched = true;
                 IsLoading = false;
-                cancellationToken.ThrowIfCancellationRequested();
                 foreach (var item in madahies)
                 {
                     item.ParentId = _madah.Id;

@@ -135,8 +135,10 @@ namespace Syberex.Core.ViewModels
                     _currentCTS?.Cancel();
                     _currentCTS = new CancellationTokenSource();
                 })
-                .Delay(TimeSpan.FromSeconds(2))
-                .SelectMany(_ => Madahan.Where(x => x.CheckIfNewContentsCountNeedsUpdate()))
+                // Delayed onto the main thread, where searches change the list, so it is read
+                // whole there; before the first load there is nothing to count.
+                .Delay(TimeSpan.FromSeconds(2), ReactiveUI.RxApp.MainThreadScheduler)
+                .SelectMany(_ => (Madahan ?? new ObservableCollection<Madah>()).Where(x => x.CheckIfNewContentsCountNeedsUpdate()))
                 .Select(x => new { Item = x, cancellation = _currentCTS })
                 .ObserveOn(ReactiveUI.RxApp.MainThreadScheduler)
                 .Select(x => Observable.Defer(() =>
@@ -153,7 +155,8 @@ namespace Syberex.Core.ViewModels
             {
                 var cachedItem = Madahan?.FirstOrDefault(x => x.Id == m.CategoryId);
                 cachedItem?.UpdateLastVisitDateTime();
-                await cachedItem.SaveChanges();
+                if (cachedItem != null)
+                    await cachedItem.SaveChanges();
             });
         }
 
@@ -186,6 +189,9 @@ namespace Syberex.Core.ViewModels
             catch (Exception ex)
             {
                 Mvx.TaggedError("Brimelor", "an exception occured when loading the madahan", ex.ToLongString());
+                // A list that failed to load shows empty.
+                AppContext.Parents = AppContext.Parents ?? new List<Madah>();
+                IsBusy = false;
             }
 
             // Built from the shared list, so search and the new-count pipeline work on the same

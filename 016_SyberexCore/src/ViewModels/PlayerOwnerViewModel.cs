@@ -248,9 +248,12 @@ namespace Syberex.Core.ViewModels
             }
 
             // Reads CurrentTrack after all awaits, so it uses whichever track is current when the
-            // permission steps finish.
-            var request = new DownloadRequest(CurrentTrack.ContentWrapper, DownloadType.Audio);
-            await DownloadManager.EnqueueAsync(request);
+            // permission steps finish; with none left there is nothing to download.
+            if (CurrentTrack != null)
+            {
+                var request = new DownloadRequest(CurrentTrack.ContentWrapper, DownloadType.Audio);
+                await DownloadManager.EnqueueAsync(request);
+            }
             _isDownloadExecuting = false;
         }
 

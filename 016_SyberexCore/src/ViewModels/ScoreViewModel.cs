@@ -137,7 +137,7 @@ namespace Syberex.Core.ViewModels
                 ShowViewModel<ActivationViewModel>();
                 return;
             }
-            Score = _random.Next(1, 100);
+            Score = _random.Next(1, 101);
             _animToken = _messenger.Subscribe<TorrorexScoreAnimEndedMessage>(OnAnimEnded);
         }
         public bool CanAddScore

@@ -89,10 +89,8 @@ namespace Syberex.Core.ViewModels
             await Task.Delay(delay);
             _list.Clear();
                 var j = await DataService.GetAllViewingHistoryItems();
-                // Take runs before the sort, so the twenty entries kept are the first twenty in
-                // the order the data service returns them; the descending DateTime sort only
-                // reorders those twenty.
-                var f = j.Take(_historyItemsCount).OrderByDescending(x => x.DateTime);
+                // The twenty most recent entries, newest first.
+                var f = j.OrderByDescending(x => x.DateTime).Take(_historyItemsCount);
             // A cancelled reload returns here with IsBusy still true, and the newer reload that
             // cancelled it sets IsBusy back to false when it finishes.
             if (cancellationToken.IsCancellationRequested) return;
@@ -126,9 +124,9 @@ namespace Syberex.Core.ViewModels
             try
             {
                 var dbContext = DataService;
-                // Every id after the first twenty, in the order the data service returns them, is
-                // passed for removal, matching the twenty entries Take keeps on reload.
-                var ids = (await DataService.GetAllViewingHistoryItems()).Select(x => x.ContentId).Skip(_historyItemsCount);
+                // Every id after the twenty most recent is passed for removal, matching the twenty
+                // entries Take keeps on reload.
+                var ids = (await DataService.GetAllViewingHistoryItems()).OrderByDescending(x => x.DateTime).Select(x => x.ContentId).Skip(_historyItemsCount);
                 await dbContext.RemoveViewingHistoryItems(ids);
             }
             catch (Exception)

@@ -29,9 +29,7 @@ namespace Syberex.Droid.Adapters
                 switch (e.Action)
                 {
                     case NotifyCollectionChangedAction.Add:
-                        // Only one inserted row at NewStartingIndex is reported, whatever the
-                        // number of new items.
-                        NotifyItemInserted(e.NewStartingIndex);
+                        NotifyItemRangeInserted(e.NewStartingIndex, e.NewItems.Count);
                         break;
                     case NotifyCollectionChangedAction.Remove:
                         NotifyItemRangeRemoved(e.OldStartingIndex, e.OldItems.Count);
@@ -41,7 +39,7 @@ namespace Syberex.Droid.Adapters
                         break;
                     case NotifyCollectionChangedAction.Move:
                         for (var i = 0; i < e.NewItems.Count; ++i)
-                            NotifyItemMoved(ItemsSource.GetPosition(e.OldItems[i]), ItemsSource.GetPosition(e.NewItems[i]));
+                            NotifyItemMoved(e.OldStartingIndex + i, e.NewStartingIndex + i);
                         break;
                     case NotifyCollectionChangedAction.Reset:
                         // Reset has no range, so it falls back to a full refresh.

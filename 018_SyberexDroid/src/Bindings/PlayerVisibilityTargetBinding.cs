@@ -62,14 +62,21 @@ namespace Syberex.Droid.Bindings
                 case ViewStates.Visible:
                     if (value != null)
                     {
+                        // Animating the scale back to full cancels a shrink still running, with
+                        // its end action; at full size this changes nothing.
+                        ViewCompat.Animate(view).SetDuration(400)
+                            .SetInterpolator(new DecelerateInterpolator())
+                            .ScaleX(1f)
+                            .ScaleY(1f)
+                            .Start();
                         return;
                     }
                     // Visibility becomes Gone only in the end action, after the 400 ms animation
                     // has run.
                     ViewCompat.Animate(view).SetDuration(400)
                         .SetInterpolator(new DecelerateInterpolator())
-                        .ScaleXBy(0f)
-                        .ScaleYBy(0f)
+                        .ScaleX(0f)
+                        .ScaleY(0f)
                         .WithEndAction(new Java.Lang.Runnable(() => { view.Visibility = ViewStates.Gone; }))
                         .Start();
                     break;

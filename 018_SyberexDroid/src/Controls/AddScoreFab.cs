@@ -51,12 +51,12 @@ namespace Syberex.Droid.Controls
         public bool IsVisible {
             get { return _isVisible; }
             set {
-                // Hiding is ignored until the first layout pass, because the slide-out distance
-                // depends on the height measured in OnGlobalLayout; before that, OnGlobalLayout
-                // applies the stored state instead.
+                // Hiding waits for the first layout pass, because the slide-out distance depends
+                // on the height measured in OnGlobalLayout; before that, OnGlobalLayout applies
+                // the stored state instead.
+                _isVisible = value;
                 if (!_afterGlobalLayout && !value) return;
                 
-                _isVisible = value;
                 if (value)
                     Show(true);
                 else Hide(true);
@@ -90,6 +90,8 @@ namespace Syberex.Droid.Controls
                     // The 790 ms wait lets the one-shot tick animation finish before the drawable
                     // is cleared and the number count-up begins.
                     System.Threading.Tasks.Task.Delay(790).GetAwaiter().OnCompleted(() => {
+                        // A count-up for an earlier score stops, so only the newest one runs.
+                        _scoreAnimator?.Cancel();
                         SetImageDrawable(null);
                         // The count-up always starts at 1, not at the previous score, so setting 5
                         // after 3 replays 1..5.
@@ -155,7 +157,8 @@ namespace Syberex.Droid.Controls
         }
 
         public void Show(bool animate) {
-            if (Visibility == ViewStates.Visible) return;
+            // A button still sliding out is visible but not in place, so it slides back.
+            if (Visibility == ViewStates.Visible && TranslationY == 0) return;
 
             Visibility = ViewStates.Visible;
             if (animate == false) {

@@ -82,14 +82,17 @@ namespace Syberex.Droid.Controls
                     _audioTrack.PropertyChanged -= _audioTrack_PropertyChanged;
 
                 // Cancelling the previous token stops an earlier show or hide end action from
-                // completing its task after a newer track has been set.
+                // completing its task, and its continuation from running, after a newer track has
+                // been set.
                 if(_newTrackCts != null) _newTrackCts.Cancel();
                 _newTrackCts = new CancellationTokenSource();
+                var token = _newTrackCts.Token;
                 if(value == null) {
                     _audioTrack = null;
-                    HideAsync(_canAnimate, _newTrackCts.Token)
+                    HideAsync(_canAnimate, token)
                         .GetAwaiter()
                         .OnCompleted(() => {
+                            if(token.IsCancellationRequested) return;
                             _scrimColor = string.Empty;
                             _photoView.ImageName = string.Empty;
                         });
@@ -126,10 +129,12 @@ namespace Syberex.Droid.Controls
             SetScrimColor("#" + Integer.ToHexString((int)ColorHelper.ToLighter(Color.ParseColor(newTrack.ScrimColor))).Substring(2));
 
             // On first show, position and photo are set only after the slide-in completes.
+            var token = _newTrackCts.Token;
             if(!@switch)
-                ShowAsync(_canAnimate, _newTrackCts.Token)
+                ShowAsync(_canAnimate, token)
                     .GetAwaiter()
                     .OnCompleted(() => {
+                        if(token.IsCancellationRequested) return;
                         SetCurrentPosition(newTrack.CurrentPosition, newTrack.CurrentState);
                         SetPhoto(newTrack.ContentWrapper.Content.PhotoName);
                     });
@@ -266,9 +271,9 @@ namespace Syberex.Droid.Controls
 
         private Task ShowAsync(bool animate, CancellationToken token) {
             var taskCompletionSource = new TaskCompletionSource<object>();
-            // Returning early when already visible means the completion callbacks still run, but
-            // nothing is animated.
-            if(Visibility == ViewStates.Visible) return Task.FromResult(0);
+            // Returning early when already visible and in place means the completion callbacks
+            // still run, but nothing is animated; a bar still sliding out slides back in.
+            if(Visibility == ViewStates.Visible && TranslationY == 0) return Task.FromResult(0);
             _isOpen = true;
 
             if(animate) {

@@ -53,11 +53,11 @@ namespace Syberex.Droid.Controls
             // A position of zero or less is treated as not started: the bar shows the
             // indeterminate animation, with progress reset to 0.
             if(value <= 0) {
-                Indeterminate = true;
+                Indeterminate = _inditerminateMode = true;
                 Progress = 0;
             }
             else {
-                Indeterminate = false;
+                Indeterminate = _inditerminateMode = false;
                 Progress = value;
             }
         }

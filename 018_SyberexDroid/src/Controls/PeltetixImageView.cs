@@ -98,11 +98,11 @@ namespace Syberex.Droid.Controls
 
         private string StripPhotoName(ref string source) {
 	        // A name containing "locked" is expected in the form "name#locked"; the part before
-	        // '#' becomes the file name and the part after it is returned.
+	        // '#' becomes the file name and the part after it is returned (none without a '#').
 	        if (source.Contains("locked")) {
                 var split = source.Split('#');
 				source = split[0];
-		      return   split[1];
+		      return   split.Length > 1 ? split[1] : string.Empty;
 	        }
             else return string.Empty;
         }

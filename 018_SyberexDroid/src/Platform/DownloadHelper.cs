@@ -98,7 +98,7 @@ namespace Syberex.Droid.Platform
 
         /// <summary>
         /// Returns the raw system status column for the download, or -1 when the manager has no row
-        /// for the id, for example after it has been removed. The cursor is never closed here.
+        /// for the id, for example after it has been removed.
         /// </summary>
         public static int GetDownloadStatus(long refId)
         {
@@ -112,10 +112,12 @@ namespace Syberex.Droid.Platform
                 // Android.App.DownloadStatus and looked up in DownloadStatusMap.
                 int columnIndex = cursor.GetColumnIndex(Android.App.DownloadManager.ColumnStatus);
                 int statusFlag = cursor.GetInt(columnIndex);
+                cursor.Close();
 
                 return statusFlag;
             }
 
+            cursor.Close();
             return -1;
         }
 

@@ -121,6 +121,7 @@ namespace Syberex.Droid.Platform
             if (c.MoveToFirst())
             {
                 int status = c.GetInt(c.GetColumnIndex(Android.App.DownloadManager.ColumnStatus));
+                c.Close();
 
                 switch (status)
                 {
@@ -149,6 +150,8 @@ namespace Syberex.Droid.Platform
                 // Pending item a chance to start.
                 await StartNewFromQueueIfNeededAsync();
             }
+            else
+                c.Close();
         }
 
         public async Task<DownloadStatus> GetDownloadStatusAsync(int id)
@@ -287,8 +290,11 @@ namespace Syberex.Droid.Platform
             if (c != null && c.MoveToFirst())
             {
                 var reasonIndex = c.GetColumnIndex(Android.App.DownloadManager.ColumnReason);
-                return c.GetInt(reasonIndex);
+                var reason = c.GetInt(reasonIndex);
+                c.Close();
+                return reason;
             }
+            c?.Close();
             return -1;
         }
         private async Task StartNewFromQueueIfNeededAsync()

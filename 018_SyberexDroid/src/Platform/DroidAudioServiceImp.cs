@@ -94,11 +94,11 @@ namespace Syberex.Droid.Platform
             {
                 if (token.IsCancellationRequested) return;
 
-                // CurrentTrack, not track, is updated here, so if a newer call has replaced
-                // CurrentTrack in the meantime, this older result overwrites its status.
-                CurrentTrack.DownloadStatus = t.Result;
+                // The track this call plays is updated, not CurrentTrack, which a newer call or a
+                // stop may have replaced in the meantime.
+                track.DownloadStatus = t.Result;
 
-                if (CurrentTrack.DownloadStatus == Syberex.DataAccess.Models.DownloadStatus.Completed)
+                if (track.DownloadStatus == Syberex.DataAccess.Models.DownloadStatus.Completed)
                 {
                     // A Downloaded status alone is not trusted: the local file can be deleted
                     // outside the app, and only an existing file switches the track to offline

@@ -181,7 +181,10 @@ namespace Syberex.Droid.Platform
         {
        
 
-            var result = GetDownloadProgress(_trackingDownloadRefId);
+            // A tick that comes after Stop has reset the id has nothing to follow.
+            var refId = _trackingDownloadRefId;
+            if (refId <= 0) return;
+            var result = GetDownloadProgress(refId);
             var downloadStatus = result.Item1;
             switch (downloadStatus)
             {
@@ -223,19 +226,23 @@ namespace Syberex.Droid.Platform
 
         /// <summary>
         /// Returns the mapped status and a whole percentage; for example 3,000 of 12,000 bytes
-        /// gives 25. A missing row is reported as Error with 0. The guard checks the field, not the
-        /// refId argument.
+        /// gives 25. A missing row is reported as Error with 0.
         /// </summary>
         private System.Tuple<DownloadStatus, int> GetDownloadProgress(long refId)
         {
       
-            if (_trackingDownloadRefId <= 0) throw new ArgumentException("Unexpected reference id");
+            if (refId <= 0) throw new ArgumentException("Unexpected reference id");
 
             var dq = CreateDownloadQuery(refId);
-            if ((dq == null) || !dq.MoveToFirst()) return new System.Tuple<DownloadStatus, int>(DownloadStatus.Failed, 0);
+            if ((dq == null) || !dq.MoveToFirst())
+            {
+                dq?.Close();
+                return new System.Tuple<DownloadStatus, int>(DownloadStatus.Failed, 0);
+            }
             var downloadStatus = (Android.App.DownloadStatus)dq.GetInt(dq.GetColumnIndex("status"));
             int bytes_so_far = dq.GetInt(dq.GetColumnIndex(Android.App.DownloadManager.ColumnBytesDownloadedSoFar));
             int total_size = dq.GetInt(dq.GetColumnIndex(Android.App.DownloadManager.ColumnTotalSizeBytes));
+            dq.Close();
             // Without a known total size the progress stays at 0 instead of dividing by zero.
             var progress = total_size > 0 ? (int)((float)bytes_so_far / (float)total_size * 100) : 0;
 
@@ -304,9 +311,12 @@ namespace Syberex.Droid.Platform
             if ((dq != null) && dq.MoveToFirst())
             {
                 var statusColumnIndex = dq.GetColumnIndex(Android.App.DownloadManager.ColumnStatus);
-                return dq.GetInt(statusColumnIndex);
+                var status = dq.GetInt(statusColumnIndex);
+                dq.Close();
+                return status;
             }
 
+            dq?.Close();
             return -1;
         }
 

@@ -74,8 +74,8 @@ namespace Syberex.Droid.Services
         [Obsolete]
         public override StartCommandResult OnStartCommand(Intent intent, StartCommandFlags flags, int startId)
         {
-            
-            var bundle = intent.GetBundleExtra("AudioTrack");
+            // A restart after the system killed the service brings no intent, and nothing to do.
+            var bundle = intent?.GetBundleExtra("AudioTrack");
             if (bundle != null)
             {
                 var offset = intent.GetIntExtra(PlaingIntialOffsetExtraKey, 0);
@@ -98,7 +98,7 @@ namespace Syberex.Droid.Services
                 return StartCommandResult.Sticky;
             }
 
-            switch (intent.Action)
+            switch (intent?.Action)
             {
                 case ActionPlay:
                     Play(false, 0);
@@ -160,9 +160,9 @@ namespace Syberex.Droid.Services
                 return;
             if (_player != null)
             {
+                _positonTimer.Stop();
                 _player.Release();
                 _player = null;
-                _positonTimer.Stop();
             }
             ShowNotificaton(false, false);
             // Only the Url argument is passed here; IntializePlayer picks the actual source from
@@ -244,8 +244,9 @@ namespace Syberex.Droid.Services
                 .SetWhen(0)
                 .SetPriority(NotificationCompat.PriorityMax)
                 .SetAutoCancel(true)
-                .SetLargeIcon(Bitmap.CreateScaledBitmap(BitmapFactory.DecodeStream(icon), 48 * (int)desity + 16 * (int)desity, 48 * (int)desity + 16 * (int)desity, false))
+                .SetLargeIcon(Bitmap.CreateScaledBitmap(BitmapFactory.DecodeStream(icon), (int)(48 * desity + 16 * desity), (int)(48 * desity + 16 * desity), false))
                 .SetSmallIcon(Resource.Drawable.ic_notif);
+            icon.Dispose();
             
                 
             notificaton.SetOngoing(true);
@@ -360,18 +361,18 @@ namespace Syberex.Droid.Services
                 ReleaseWifiLock();
                 // Both calls are inside a try whose exceptions are ignored, so the player and
                 // timer below are always cleaned up.
-                audioManager.RequestAudioFocus(this, Stream.Music, AudioFocus.Loss);
+                audioManager.AbandonAudioFocus(this);
             }
             catch (Exception)
             {
 
             }
+            _positonTimer.Stop();
             if (_player != null)
             {
                 _player.Release();
                 _player = null;
             }
-            _positonTimer.Stop();
             _positonTimer.Dispose();
             _positonTimer = null;
             base.OnDestroy();
@@ -467,7 +468,7 @@ namespace Syberex.Droid.Services
                         if (_transientPaused)
                         {
                             _transientPaused = false;
-                            _player.Start();
+                            Resume();
                             _positonTimer.Start();
                         }
                     }
@@ -486,11 +487,16 @@ namespace Syberex.Droid.Services
                     if (_player.IsPlaying)
                     {
                         _transientPaused = true;
-                        // Pause also marks the track Paused and shows the play button. On
-                        // regaining focus the player starts again, but that state and the
-                        // notification are not changed back.
+                        // Pause also marks the track Paused and shows the play button; on
+                        // regaining focus Resume marks it Playing and shows the pause button.
                         Pause();
                     }
+                    break;
+                case AudioFocus.Loss:
+                    // Another app has taken the focus for good: playback pauses, and the focus is
+                    // asked for again before the next track.
+                    _hasAudioFocue = false;
+                    Pause();
                     break;
                 case AudioFocus.LossTransientCanDuck:
                     //We have lost focus but should till play at a muted 10% level

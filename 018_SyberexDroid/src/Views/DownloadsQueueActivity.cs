@@ -37,7 +37,6 @@ namespace Syberex.Droid.Views
         protected override void OnStop()
         {
             base.OnStop();
-            OnPause();
             ViewModel.OnNavigationFrom();
         }
 

@@ -37,6 +37,8 @@ namespace Android.Media
         }
 
         public AudioFocusRequest RequestAudioFocus(IOnAudioFocusChangeListener listener, Stream streamType, AudioFocus durationHint) => AudioFocusRequest.Granted;
+
+        public AudioFocusRequest AbandonAudioFocus(IOnAudioFocusChangeListener listener) => AudioFocusRequest.Granted;
     }
 
     public class MediaPlayer : Java.Lang.Object
