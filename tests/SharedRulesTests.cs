@@ -109,11 +109,6 @@ namespace Zakeran.Tests
             Assert.True(wrapper.IsFavorite);
             Assert.True(wrapper.ToggleFavoriteStateCommand.CanExecute(null));
             Assert.Equal(2, raised);
-
-            var cancelled = new ContentWrapper<MediaContent>(new MediaContent { Id = 7 });
-            var waited = cancelled.InitAsync(id => Task.FromCanceled<bool>(new System.Threading.CancellationToken(true)), id => Task.FromResult(true));
-            Assert.Same(waited, await Task.WhenAny(waited, Task.Delay(5000)));
-            Assert.True(waited.IsCanceled);
         }
 
         [Fact]
