@@ -59,8 +59,9 @@ namespace Peltetix.Plugins.Dialogs.Droid.Dialogs
             // Setting InputTextView is what makes the positive button send the typed text.
             InputTextView = group.FindViewById<EditText>(Resource.Id.etxt_number);
             // A number is typed on the number pad; any other requested type takes text.
-            if (Arguments.GetString(InputTypeKey) != null)
-                InputTextView.InputType = Arguments.GetString(InputTypeKey) == typeof(int).FullName ? Android.Text.InputTypes.ClassNumber : Android.Text.InputTypes.ClassText;
+            var inputType = Arguments.GetString(InputTypeKey);
+            if (inputType != null)
+                InputTextView.InputType = inputType == typeof(int).FullName ? Android.Text.InputTypes.ClassNumber : Android.Text.InputTypes.ClassText;
             return group;
         }
     }
