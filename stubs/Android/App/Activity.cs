@@ -308,6 +308,11 @@ namespace Android
             public const int Home = 16908332;
             public const int Content = 16908290;
         }
+
+        public static class Attribute
+        {
+            public const int ColorControlNormal = 16843817;
+        }
     }
 
     public static class Manifest

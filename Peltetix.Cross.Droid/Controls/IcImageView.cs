@@ -72,21 +72,20 @@ namespace Peltetix.Cross.Droid.Controls
                 SetImageResource(resID);
 
                 // Below API 21 the tint is applied here in code.
-                if ((int)Build.VERSION.SdkInt < 21)
+                if (Build.VERSION.SdkInt < BuildVersionCodes.Lollipop)
                 {
                     TypedValue typedValue = new TypedValue();
-                    Context.Theme.ResolveAttribute(16843817, typedValue, true);
+                    Context.Theme.ResolveAttribute(Android.Resource.Attribute.ColorControlNormal, typedValue, true);
                     // Only colour-typed values keep the colour in Data.
                     if (typedValue.Type >= DataType.FirstColorInt && typedValue.Type <= DataType.LastColorInt)
                     {
-                        var color = typedValue.Data;
                         // SrcIn keeps the picture's shape and alpha but replaces its colours with
                         // the theme colour.
-                        Drawable.SetColorFilter(new Color(color), PorterDuff.Mode.SrcIn);
+                        Drawable.SetColorFilter(new Color(typedValue.Data), PorterDuff.Mode.SrcIn);
                     }
                     else
                     {
-                        var background = Context.Resources.GetDrawable(typedValue.ResourceId);
+                        Context.Resources.GetDrawable(typedValue.ResourceId);
                     }
                 }
             }
