@@ -49,7 +49,7 @@ namespace Peltetix.Droid.Persian.Controls.Preferences
                 if (value)
                     Alpha = 1;
                 else
-                    Alpha = (float)0.4;
+                    Alpha = 0.4f;
             }
         }
 
