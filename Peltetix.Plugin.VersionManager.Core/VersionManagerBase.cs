@@ -152,8 +152,7 @@ namespace Peltetix.Plugin.VersionManager.Core
 
         public async Task<VersionInfo> CheckVersion()
         {
-            CheckVersionResponse response = null;
-            response = await _restService.CheckVersion(new CheckVersionRequest(this._appId, this.GetCurrentVersionCode()));
+            CheckVersionResponse response = await _restService.CheckVersion(new CheckVersionRequest(this._appId, this.GetCurrentVersionCode()));
 
             var versionInfo = new VersionInfo()
             {
