@@ -198,25 +198,25 @@ namespace Peltetix.Plugins.Dialogs.Droid.Impls
             EventHandler<int> handler = null;
             handler = (s, e) =>
             {
-                var bg = (PeltetixProgressDialog)TryGetDialogByTag(requestKey);
+                var progressDialog = (PeltetixProgressDialog)TryGetDialogByTag(requestKey);
                 // Any value outside 0..99 ends the dialog: for example 100 or -1 completes the
                 // task with Cancel and dismisses the dialog.
                 if (e < 0 || e >= 100)
                 {
                     progress.ProgressChanged -= handler;
                     CancelTcs(requestKey);
-                    bg?.Dismiss();
+                    progressDialog?.Dismiss();
                     return;
                 }
                 
                 // The dialog is gone (closed by the user or no longer found), so further reports
                 // are ignored.
-                if (bg == null)
+                if (progressDialog == null)
                 {
                     progress.ProgressChanged -= handler;
                     return;
                 }
-                bg?.UpdateProgressValue(e);
+                progressDialog?.UpdateProgressValue(e);
             };
             dialog.Show(CurrentTopActivity.SupportFragmentManager, requestKey);
             progress.ProgressChanged += handler;
@@ -229,14 +229,13 @@ namespace Peltetix.Plugins.Dialogs.Droid.Impls
         /// </summary>
         private PeltetixDialog TryGetDialogByTag(string tag)
         {
-            PeltetixDialog result = null;
             try
             {
                 return CurrentTopActivity.SupportFragmentManager.FindFragmentByTag(tag) as PeltetixDialog;
             }
             catch (Exception e)
             {
-                return result;
+                return null;
             }
         }
 
