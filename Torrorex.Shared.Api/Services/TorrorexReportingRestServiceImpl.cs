@@ -90,7 +90,7 @@ namespace Torrorex.Shared.Api.Services
 				};
 
 				//Send no issue to server
-				var resp = await _reportingRestService.RegisterAction(report);
+				await _reportingRestService.RegisterAction(report);
 			}
 			catch (Exception)
 			{

@@ -130,9 +130,7 @@ namespace Torrorex.Shared.Api.Exts
                 {
                     throw new ServerSideException();
                 }
-                var contents = contentsResponse.Contents;
-
-                return contents;
+                return contentsResponse.Contents;
             }
             catch (NoConnectionException)
             {

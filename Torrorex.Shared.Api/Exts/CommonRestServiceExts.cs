@@ -26,9 +26,7 @@ namespace Torrorex.Shared.Api.Exts
                     .GetCurrentDateTime() 
                     .Timeout(TimeSpan.FromSeconds(7))
                     .Retry(2);
-                var currentDateTime = dateTimeResponse.CurrentDateTime;
-
-                return currentDateTime;
+                return dateTimeResponse.CurrentDateTime;
             }
             catch (Exception exception)
             {
@@ -51,8 +49,7 @@ namespace Torrorex.Shared.Api.Exts
             try
             {
                 var dateTimeResponse = await service.GetCurrentDateTime();
-                var currentDateTime = dateTimeResponse.CurrentDateTime;
-                return currentDateTime;
+                return dateTimeResponse.CurrentDateTime;
             }
             catch (Exception exception)
             {

@@ -62,7 +62,7 @@ namespace Torrorex.Shared.Api.Services
 		{
 			ConnectionHelper.ThrowIfNoConnection();
 
-			var respond = await _accountRestService.UpdateMobileNumber(new UpdateMobileNumberRequest
+			await _accountRestService.UpdateMobileNumber(new UpdateMobileNumberRequest
 			{
 				UserName = userName,
 				Password = password,
@@ -103,9 +103,7 @@ namespace Torrorex.Shared.Api.Services
             // ScoreGift is the amount added, and the response carries the resulting total, not the
             // amount sent.
             var resp = await _accountRestService.AddScore(new AddScoreRequest { UserName = userName, Password = password, ScoreGift = score }).Timeout(TimeSpan.FromSeconds(8)).Retry(2);
-            var myScore = resp.Score;
-            
-            return myScore;
+            return resp.Score;
         }
 
 
