@@ -84,9 +84,7 @@ namespace Torrorex.Cross.Core.PModels
 			this._favIsBusy = true;
 			try
 			{
-				var state = this._toggleFavFunc(this.Content.Id);
-				var result = await state;
-				this.IsFavorite = result;
+				this.IsFavorite = await this._toggleFavFunc(this.Content.Id);
 			}
 			catch (Exception)
 			{
@@ -109,10 +107,9 @@ namespace Torrorex.Cross.Core.PModels
 				this._toggleFavFunc = toggleFavFunc;
 				this._isFavFunc = isFavFunc;
 			}
-			var task = isFavFunc(this.Content.Id);
 			// A fault in the favourite lookup faults the returned task, and a canceled lookup
 			// cancels it.
-			var t = task.ContinueWith(
+			isFavFunc(this.Content.Id).ContinueWith(
 					x =>
 					{
 						this._isInitializing = false;
