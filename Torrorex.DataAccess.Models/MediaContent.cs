@@ -3,17 +3,6 @@ using Newtonsoft.Json;
 using Torrorex.DataAccess.Models.Enums;
 using Torrorex.Shared.Helpers;
 
-namespace Torrorex.DataAccess.Models.Enums
-{
-    public enum MediaTypes
-    {
-        Audio = 0,
-        Video = 1,
-        UnKnown =2,
-        NotSet=3
-    }
-}
-
 namespace Torrorex.DataAccess.Models
 {
     /// <summary>
