@@ -23,24 +23,24 @@ namespace Torrorex.Shared.Helpers
         {
             // Titles without a hyphen, empty titles and blank names come back unchanged.
             if (string.IsNullOrEmpty(title) || title.Split('-').Length <= 1 || string.IsNullOrWhiteSpace(madahName)) return title;
-            var str = new StringBuilder();
-            var arr = title.Split('-');
+            var strippedTitle = new StringBuilder();
+            var segments = title.Split('-');
             // Only the last word of the performer's name is compared, after both sides are
             // normalised, so Arabic and Persian letter forms still match.
-            if (arr[0].ApplyPersianYeKe().Contains(madahName.Split(' ').Last().ApplyPersianYeKe()))
+            if (segments[0].ApplyPersianYeKe().Contains(madahName.Split(' ').Last().ApplyPersianYeKe()))
             {
-                for (int i = 1; i < arr.Length; i++)
+                for (int i = 1; i < segments.Length; i++)
                 {
                     // Each remaining segment is trimmed and rejoined with a bare hyphen, so "X - A
                     // - B" becomes "A-B".
-                    str.Append(arr[i].Trim());
-                    if (i < arr.Length - 1)
+                    strippedTitle.Append(segments[i].Trim());
+                    if (i < segments.Length - 1)
                     {
-                            str.Append("-");
+                            strippedTitle.Append("-");
                     }
                 }
                 // If no segment follows the name, this returns an empty string.
-                return str.ToString();
+                return strippedTitle.ToString();
             }
             return title;
         }
