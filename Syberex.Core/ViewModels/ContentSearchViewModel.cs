@@ -58,7 +58,7 @@ namespace Syberex.Core.ViewModels
             // Typed terms fire 1 s after the last keystroke. The value is read from _searchTerm,
             // not from x. DistinctUntilChanged stops the same trimmed and normalised term from
             // searching twice in a row.
-            IObservable<string> canExecuteSearch = this.WhenAnyValue(x => x.SearchTerm).Where(x => x != null)
+            IObservable<string> typedSearchTerms = this.WhenAnyValue(x => x.SearchTerm).Where(x => x != null)
                 .Throttle(TimeSpan.FromMilliseconds(1000))
                 .Select(x => _searchTerm.Trim().ApplyPersianYeKe())
                 .DistinctUntilChanged();
@@ -85,9 +85,7 @@ namespace Syberex.Core.ViewModels
                 // Requests page CurrentPageNumber + 1 with the token set by Reset. The page
                 // counter only moves forward after a successful load, in the LoadMoreCommand
                 // subscription.
-                var result = await FetchSearchResult(_searchTerm.Trim().ApplyPersianYeKe(), _parentId, MaxResultCountPerRequers, CurrentPageNumber + 1, _nextSearchRequestToken, _currentCTS.Token);
-
-                return result;
+                return await FetchSearchResult(_searchTerm.Trim().ApplyPersianYeKe(), _parentId, MaxResultCountPerRequers, CurrentPageNumber + 1, _nextSearchRequestToken, _currentCTS.Token);
             });
 
             _loadMoreCommand.IsExecuting.Subscribe(x => IsLoadingMore = x);
@@ -101,7 +99,7 @@ namespace Syberex.Core.ViewModels
             // Typed terms and explicit search requests share one pipeline. The 300 ms throttle
             // folds a button press and a pending typed term into one search. Switch keeps only the
             // newest request, so late replies from older terms are dropped.
-            var d = canExecuteSearch
+            typedSearchTerms
                 .Merge(DoSearchCommand.Select(x => _searchTerm.Trim().ApplyPersianYeKe()))
                 .Throttle(TimeSpan.FromMilliseconds(300), RxApp.MainThreadScheduler)
                 .Do(x =>
@@ -113,7 +111,7 @@ namespace Syberex.Core.ViewModels
                     IsBusy = true;
                 })
                 .Select(
-                    x => Observable.StartAsync(() => FetchSearchResult(x, _parentId, 40, 1, null, _currentCTS.Token))
+                    x => Observable.StartAsync(() => FetchSearchResult(x, _parentId, MaxResultCountPerRequers, 1, null, _currentCTS.Token))
                     .ObserveOn(RxApp.MainThreadScheduler)
                     .Catch((Exception ex) => { HandleSearchEx(ex); return Observable.Return((ContentSearchResult<MediaContent>)null); })
                 ).Switch() //Switch will swtich to most recent one. SelectMany not guranteed to return observeable in correct order
@@ -128,7 +126,7 @@ namespace Syberex.Core.ViewModels
                         DialogService.ShowToast(msg, ToastLenght.Long, PeltetixDialogStyles.Info);
                     }
 
-                    _result.AddRange(result.Result as IEnumerable<MediaContent>);
+                    _result.AddRange(result.Result);
                     HasContinuation = result.HasContinuation;
                 });
             #endregion search
@@ -136,7 +134,7 @@ namespace Syberex.Core.ViewModels
             LoadMoreCommand.Where(x => x != null)
                 .Subscribe(x =>
                 {
-                    _result.AddRange(x.Result as IEnumerable<MediaContent>);
+                    _result.AddRange(x.Result);
                     HasContinuation = x.HasContinuation;
                     CurrentPageNumber++;
                 });
@@ -250,8 +248,7 @@ namespace Syberex.Core.ViewModels
             // as the parent in that case.
             _parentId = nav.MadahId == 0 ? Mvx.Resolve<IAppSpecificValues>().MediaRootCategoryId : nav.MadahId;
             // First throws if MadahId is not in AppContext.Parents.
-            var title = nav.MadahId == 0 ? "کل محتوا" : AppContext.Parents.First(x => x.Id == nav.MadahId).Name;
-            Title = title;
+            Title = nav.MadahId == 0 ? "کل محتوا" : AppContext.Parents.First(x => x.Id == nav.MadahId).Name;
         }
 
         void HandleSearchEx(Exception ex)

@@ -60,7 +60,7 @@ namespace Syberex.Core.ViewModels
 
         private async Task ClearAllExecute()
         {
-            var d = await DialogService.ShowConfirmDialog(
+            var response = await DialogService.ShowConfirmDialog(
                     "حذف همه موارد",
                     "آیا تاریخچه مشاهدات به طور کامل پاک شود ؟",
                     new ConfirmConfig
@@ -70,7 +70,7 @@ namespace Syberex.Core.ViewModels
                     });
 
             // Any dialog result other than Positive leaves the history unchanged.
-            if (d.SelectedAction != DialogActions.Positive) return;
+            if (response.SelectedAction != DialogActions.Positive) return;
             IsBusy = true;
                 await DataService.RemoveAllViewingHistoryItemsAsync();
                 _list.Clear();
@@ -88,13 +88,13 @@ namespace Syberex.Core.ViewModels
             IsBusy = true;
             await Task.Delay(delay);
             _list.Clear();
-                var j = await DataService.GetAllViewingHistoryItems();
+                var historyItems = await DataService.GetAllViewingHistoryItems();
                 // The twenty most recent entries, newest first.
-                var f = j.OrderByDescending(x => x.DateTime).Take(_historyItemsCount);
+                var latestItems = historyItems.OrderByDescending(x => x.DateTime).Take(_historyItemsCount);
             // A cancelled reload returns here with IsBusy still true, and the newer reload that
             // cancelled it sets IsBusy back to false when it finishes.
             if (cancellationToken.IsCancellationRequested) return;
-            _list.AddRange(f);
+            _list.AddRange(latestItems);
             IsBusy = false;
         }
 
@@ -123,11 +123,10 @@ namespace Syberex.Core.ViewModels
         {
             try
             {
-                var dbContext = DataService;
                 // Every id after the twenty most recent is passed for removal, matching the twenty
                 // entries Take keeps on reload.
                 var ids = (await DataService.GetAllViewingHistoryItems()).OrderByDescending(x => x.DateTime).Select(x => x.ContentId).Skip(_historyItemsCount);
-                await dbContext.RemoveViewingHistoryItems(ids);
+                await DataService.RemoveViewingHistoryItems(ids);
             }
             catch (Exception)
             {

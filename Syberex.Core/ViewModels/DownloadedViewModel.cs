@@ -49,7 +49,7 @@ namespace Syberex.Core.ViewModels
             // that reach it.
             Contents = _source.CreateDerivedCollection(d =>
             {
-                var m = new MediaContent
+                var content = new MediaContent
                 {
                     Id =d.MadahiId,
                     Title = d.Title,
@@ -59,7 +59,7 @@ namespace Syberex.Core.ViewModels
                     Parent=AppContext.Parents.First(x=>x.Id==d.MadahId)
                 };
 
-                return new ContentWrapper<MediaContent>(m);
+                return new ContentWrapper<MediaContent>(content);
             }, arg => AppContext.Parents.Any(x => x.Id == arg.MadahId));
         }
 
@@ -111,9 +111,9 @@ namespace Syberex.Core.ViewModels
         {
             var downloads = await _dataService.GetAllDownloadsAsync();
 
-            var haveLicense = downloads.Where(x => x.Status == DownloadStatus.Completed);
+            var completedDownloads = downloads.Where(x => x.Status == DownloadStatus.Completed);
 
-            var orderedResults = haveLicense.OrderByDescending(x => x.Date);
+            var orderedResults = completedDownloads.OrderByDescending(x => x.Date);
 
             _source.AddRange(orderedResults);
         }

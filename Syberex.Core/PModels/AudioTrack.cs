@@ -19,7 +19,7 @@ namespace Syberex.Core.PModels
         private AudioTrackState _currentState;
         private int _durationInMilliSec;
         private DownloadStatus _downloadStatus = DownloadStatus.Indeterminate;
-        private string _scrimColor1;
+        private string _scrimColor;
         private int _currentPosition = LoadingValue;
 
         public bool PlayOnline { get; set; } = true;
@@ -47,11 +47,11 @@ namespace Syberex.Core.PModels
         {
             get
             {
-                return _scrimColor1;
+                return _scrimColor;
             }
             set
             {
-                _scrimColor1 = value;
+                _scrimColor = value;
                 RaisePropertyChanged(() => ScrimColor);
             }
         }

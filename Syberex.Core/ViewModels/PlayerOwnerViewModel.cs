@@ -91,9 +91,8 @@ namespace Syberex.Core.ViewModels
             // Placeholder rows for loading and offline states share the list but are not playable.
             if (arg is ProgressModel||arg is NoConnectionModel)
                 return;
-            var t = CurrentTrack;
             // Tapping the track that is already current does nothing rather than restarting it.
-            if (t?.ContentWrapper.Content.Id == arg.Content.Id)
+            if (CurrentTrack?.ContentWrapper.Content.Id == arg.Content.Id)
                 return;
             // The favourite state is loaded so the player's favourite button can toggle it.
             await arg.LoadAsync();

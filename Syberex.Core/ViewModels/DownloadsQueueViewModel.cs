@@ -101,20 +101,20 @@ namespace Syberex.Core.ViewModels
                             pausedItem.Status = DownloadStatus.Paused;
                         break;
                     case DownloadStatus.Running:
-                        var item3 = GetItemIfExists(x.DownloadId);
+                        var runningItem = GetItemIfExists(x.DownloadId);
                         // Progress messages may repeat InProgress; assigning only on a change
                         // avoids redundant status updates.
-                        if (item3 != null && item3.Status != DownloadStatus.Running)
-                            item3.Status = DownloadStatus.Running;
+                        if (runningItem != null && runningItem.Status != DownloadStatus.Running)
+                            runningItem.Status = DownloadStatus.Running;
                         break;
                     case DownloadStatus.Failed:
-                        var item4 = GetItemIfExists(x.DownloadId);
-                        if (item4 != null)
+                        var failedItem = GetItemIfExists(x.DownloadId);
+                        if (failedItem != null)
                         {
-                            item4.Status = DownloadStatus.Failed;
-                            item4.ErrorMessage = x.Reason;
+                            failedItem.Status = DownloadStatus.Failed;
+                            failedItem.ErrorMessage = x.Reason;
                             // move it to bottom
-                            Downloads.Move(Downloads.IndexOf(item4), Downloads.Count - 1);
+                            Downloads.Move(Downloads.IndexOf(failedItem), Downloads.Count - 1);
                         }
                         break;
                     case DownloadStatus.Completed:

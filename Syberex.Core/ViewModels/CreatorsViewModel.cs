@@ -56,11 +56,9 @@ namespace Syberex.Core.ViewModels
             CreatorCoTitle = "تولید کننده";
             CreatorCoName = "شرکت نمونه";
             CreationDate = "زمستان 1394";
-            var creators = new ObservableCollection<Creator>(await _dataService.GetCreatorsAsync());
-
             // The whole collection is replaced rather than filled item by item, so bound lists get
             // a single change notification for Creators.
-            Creators = creators;
+            Creators = new ObservableCollection<Creator>(await _dataService.GetCreatorsAsync());
         }
 
         private string _creationDate;

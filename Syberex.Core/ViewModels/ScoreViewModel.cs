@@ -130,8 +130,8 @@ namespace Syberex.Core.ViewModels
         private async void AddScoreExecute()
         {
             SetIsRunning(true);
-            var canADdrequest = await _accountService.IsActivated();
-            if (!canADdrequest)
+            var isActivated = await _accountService.IsActivated();
+            if (!isActivated)
             {
                 SetIsRunning(false);
                 ShowViewModel<ActivationViewModel>();

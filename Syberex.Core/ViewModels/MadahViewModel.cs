@@ -160,7 +160,6 @@ namespace Syberex.Core.ViewModels
                         IsRefreshing = false;
                     _requestNumber = 1;
                     _allFetched = false;
-                    var _subjectTitle = x.Title;
                     _currentSubjectId = x.Id;
                     await ReloadMadahiesAsync(_currentCts.Token, false);
                     // A topic choice is reported only for real topics, never for the Id 0 entry.
@@ -469,8 +468,7 @@ namespace Syberex.Core.ViewModels
             if (Items.Any())
                 if (Items.Last() is ProgressModel || Items.Last() is NoConnectionModel)
                     Items.Remove(Items.Last());
-            var na = new NoConnectionModel(action);
-            Items.Add(na);
+            Items.Add(new NoConnectionModel(action));
         }
 
         private void SetSubjectsError(Action action)
