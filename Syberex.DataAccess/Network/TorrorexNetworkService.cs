@@ -35,8 +35,7 @@ namespace Syberex.DataAccess.Network
             {
                 // The connectivity check runs on the thread pool and any exception from it is
                 // logged, so callers always get a bool and never a throw.
-                var isconnected = await Task.Run(() => CrossConnectivity.Current.IsConnected).ConfigureAwait(false);
-                return isconnected;
+                return await Task.Run(() => CrossConnectivity.Current.IsConnected).ConfigureAwait(false);
             }
             catch (Exception ex)
             {
@@ -64,7 +63,6 @@ namespace Syberex.DataAccess.Network
                 // The request is dynamic, so it must accept an AppId member being set; every
                 // payload is stamped with it before serialization.
                 request.AppId = Constants.AppId;
-                string url = path;
                 // Requests taking longer than 9 seconds fail even if the token is never cancelled.
                 httpClient.Timeout = TimeSpan.FromSeconds(9);
                 var content = await
@@ -72,16 +70,14 @@ namespace Syberex.DataAccess.Network
                                   () =>
                                   new StringContent(JsonConvert.SerializeObject(request), Encoding.UTF8, "application/json")).ConfigureAwait(false);
 
-                using (var postResponse = await httpClient.PostAsync(url, content, cancellationToken).ConfigureAwait(false))
+                using (var postResponse = await httpClient.PostAsync(path, content, cancellationToken).ConfigureAwait(false))
                 {
                     // Non-success status codes throw here, so callers only ever receive the body
                     // of a successful response.
                     postResponse.EnsureSuccessStatusCode();
                     cancellationToken.ThrowIfCancellationRequested();
 
-                    var json = await postResponse.Content.ReadAsStringAsync().ConfigureAwait(false);
-
-                    return json;
+                    return await postResponse.Content.ReadAsStringAsync().ConfigureAwait(false);
                 }
             }
         }

@@ -105,13 +105,13 @@ namespace Syberex.DataAccess
         /// </summary>
         public async Task<Madah> GetMadahAsync(int id)
         {
-            var madahM = await _connection.QueryAsync<Madah>(
+            var matches = await _connection.QueryAsync<Madah>(
               "SELECT * FROM Madah WHERE Id = ?", new[] { (object)id })
                                           .ConfigureAwait(continueOnCapturedContext: false);
 
             // Single throws InvalidOperationException when no Madah has this Id, so a missing id
             // surfaces as an exception rather than null.
-            return madahM.Single();
+            return matches.Single();
 
         }
         #endregion

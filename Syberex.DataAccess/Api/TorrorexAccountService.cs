@@ -49,8 +49,7 @@ namespace Syberex.DataAccess.Api
 
         public async Task<Torrorex.Shared.Models.Account.AccountValidationStatus> AuthenticateUserAsync(string userName, string password)
         {
-            var result = await _restService.AuthenticateUserAsync(userName, password);
-            return result;
+            return await _restService.AuthenticateUserAsync(userName, password);
         }
 
         public async Task<TorrorexMobileValidationResult> ValidateAsync(
@@ -91,7 +90,7 @@ namespace Syberex.DataAccess.Api
                 InputType = typeof(int)
             });
 
-            var input = response.Input as string;
+            var input = response.Input;
             if (string.IsNullOrEmpty(input?.Trim()))
             {
                 return new TorrorexMobileValidationResult(mobileNumber, true, false, string.Empty);
@@ -149,9 +148,8 @@ namespace Syberex.DataAccess.Api
         {
             try
             {
-                var loginInfo = await BlobCache.Secure.GetLoginAsync(_host).Select(
+                return await BlobCache.Secure.GetLoginAsync(_host).Select(
                     info => new TorrorexLoginInfo(info.UserName, info.Password));
-                return loginInfo;
             }
             catch (Exception e)
             {
@@ -173,10 +171,8 @@ namespace Syberex.DataAccess.Api
 
             var date = new DateTime(ticks);
             var today = DateTime.Today;
-            var result = !(
+            return !(
                 date.Year == today.Year && date.Month == today.Month && date.Day == today.Day);
-
-            return result;
         }
 
         public async Task<int> RegisterScoreAsync(int value)
