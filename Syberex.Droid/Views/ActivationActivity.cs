@@ -36,7 +36,7 @@ namespace Syberex.Droid.Views
             base.OnCreate(bundle);
             // On API 21 and below, the button gets a flat background and the two fields get tinted
             // backgrounds in place of the newer styling.
-            if ((int)Build.VERSION.SdkInt <= 21)
+            if (Build.VERSION.SdkInt <= BuildVersionCodes.Lollipop)
             {
                 FindViewById<Button>(Resource.Id.btnActivate).Background = new ColorDrawable(Color.ParseColor("#d6d8d8"));
                 FindViewById<TextView>(Resource.Id.etUserName).Background.SetColorFilter(Color.ParseColor("#9aedf5"), PorterDuff.Mode.SrcIn);

@@ -28,11 +28,11 @@ namespace Syberex.Droid.Broadcasts
                 case DownloadManager.ActionDownloadComplete:
                     // -1 when the broadcast has no download id; the value is passed on to the
                     // service unchanged.
-                    var downadId = intent.GetLongExtra(DownloadManager.ExtraDownloadId, -1);
+                    var downloadId = intent.GetLongExtra(DownloadManager.ExtraDownloadId, -1);
                     var myIntent = new Intent(context, typeof(DownloadService));
                     // nameof makes the key the literal member name, so DownloadService must read
                     // the extra under "ExtraCmpletedDownloadReferenceId".
-                    myIntent.PutExtra(nameof(DownloadService.ExtraCmpletedDownloadReferenceId), downadId);
+                    myIntent.PutExtra(nameof(DownloadService.ExtraCmpletedDownloadReferenceId), downloadId);
                     context.StartService(myIntent);
                     break;
                 case DownloadManager.ActionNotificationClicked:

@@ -64,8 +64,7 @@ namespace Syberex.Droid.Adapters
 
         public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
         {
-            var vh = base.OnCreateViewHolder(parent, viewType);
-            return vh;
+            return base.OnCreateViewHolder(parent, viewType);
         }
 
         public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position, IList<Java.Lang.Object> payloads)

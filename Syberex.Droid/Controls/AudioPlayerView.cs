@@ -180,10 +180,10 @@ namespace Syberex.Droid.Controls
         }
 
         private void SetCurrentPosition(int position, AudioTrackState state) {
-            var t = TimeSpan.FromMilliseconds(position);
+            var elapsed = TimeSpan.FromMilliseconds(position);
             // Hours are shown only when the position reaches one hour, so 3,725,000 ms reads
             // 01:02:05 and 125,000 ms reads 02:05.
-            _currentPositionText.Text = t.Hours > 0 ? t.ToString(@"hh\:mm\:ss") : t.ToString(@"mm\:ss");
+            _currentPositionText.Text = elapsed.Hours > 0 ? elapsed.ToString(@"hh\:mm\:ss") : elapsed.ToString(@"mm\:ss");
 
             if(state == AudioTrackState.Loading)
                 _progressBar.Indeterminate = true;
@@ -364,7 +364,7 @@ namespace Syberex.Droid.Controls
             _duratinTextView = FindViewById<TextView>(Resource.Id.apv_duration_txt);
             _progressBar = FindViewById<ProgressBar>(Resource.Id.apv_progress);
             // Below API 21 the progress drawable is tinted white by a colour filter.
-            if((int)Build.VERSION.SdkInt<21)
+            if(Build.VERSION.SdkInt < BuildVersionCodes.Lollipop)
                 _progressBar.ProgressDrawable.SetColorFilter(Context.Resources.GetColor(Resource.Color.white), PorterDuff.Mode.SrcIn);
             _currentPositionText = FindViewById<TextView>(Resource.Id.apv_current_position_txt);
             _playButton = FindViewById<MediaButton>(Resource.Id.apv_play_btn);
@@ -395,16 +395,16 @@ namespace Syberex.Droid.Controls
                 // radius Width/2 covers the full width.
                 _revealBackground.LayoutParameters.Width = Width;
                 _revealBackground.LayoutParameters.Height = Height;
-                if((int)Build.VERSION.SdkInt >= 21) {
+                if(Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop) {
                     _revealBackground.Background = new ColorDrawable(Color.ParseColor(color));
-                    var anim2 = ViewAnimationUtils.CreateCircularReveal(_revealBackground, Width / 2, Height / 2, 0, Width / 2f);
-                    anim2.AnimationEnd += (s, e) => {
+                    var revealAnimation = ViewAnimationUtils.CreateCircularReveal(_revealBackground, Width / 2, Height / 2, 0, Width / 2f);
+                    revealAnimation.AnimationEnd += (s, e) => {
                         // When the reveal ends, the colour moves to the bar's own background and
                         // the overlay is hidden, so the next reveal starts from a clean state.
                         Background = new ColorDrawable(Color.ParseColor(color));
                         _revealBackground.Visibility = ViewStates.Invisible;
                     };
-                    anim2.SetDuration(200).Start();
+                    revealAnimation.SetDuration(200).Start();
                     _revealBackground.Visibility = ViewStates.Visible;
                 }
                 else

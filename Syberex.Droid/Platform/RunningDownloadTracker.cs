@@ -77,9 +77,9 @@ namespace Syberex.Droid.Platform
             await SyncAndUpdateRunningDownloadAsync();
 
 
-            var downlaod = await GetRunningOrPausedDownload();
-            if (downlaod!=null)
-            StartTracking(downlaod.ReferenceId,downlaod.Id);
+            var download = await GetRunningOrPausedDownload();
+            if (download!=null)
+            StartTracking(download.ReferenceId,download.Id);
         }
 
         /// <summary>
@@ -233,16 +233,16 @@ namespace Syberex.Droid.Platform
       
             if (refId <= 0) throw new ArgumentException("Unexpected reference id");
 
-            var dq = CreateDownloadQuery(refId);
-            if ((dq == null) || !dq.MoveToFirst())
+            var cursor = CreateDownloadQuery(refId);
+            if ((cursor == null) || !cursor.MoveToFirst())
             {
-                dq?.Close();
+                cursor?.Close();
                 return new System.Tuple<DownloadStatus, int>(DownloadStatus.Failed, 0);
             }
-            var downloadStatus = (Android.App.DownloadStatus)dq.GetInt(dq.GetColumnIndex("status"));
-            int bytes_so_far = dq.GetInt(dq.GetColumnIndex(Android.App.DownloadManager.ColumnBytesDownloadedSoFar));
-            int total_size = dq.GetInt(dq.GetColumnIndex(Android.App.DownloadManager.ColumnTotalSizeBytes));
-            dq.Close();
+            var downloadStatus = (Android.App.DownloadStatus)cursor.GetInt(cursor.GetColumnIndex(Android.App.DownloadManager.ColumnStatus));
+            int bytes_so_far = cursor.GetInt(cursor.GetColumnIndex(Android.App.DownloadManager.ColumnBytesDownloadedSoFar));
+            int total_size = cursor.GetInt(cursor.GetColumnIndex(Android.App.DownloadManager.ColumnTotalSizeBytes));
+            cursor.Close();
             // Without a known total size the progress stays at 0 instead of dividing by zero.
             var progress = total_size > 0 ? (int)((float)bytes_so_far / (float)total_size * 100) : 0;
 
@@ -292,10 +292,8 @@ namespace Syberex.Droid.Platform
         /// </summary>
         private async Task<Download> GetRunningOrPausedDownload()
         {
-            var download = await _dataService.GetRunningDownloadAsync() ??
+            return await _dataService.GetRunningDownloadAsync() ??
                await _dataService.GetPausedDownloadAsync();
-
-            return download;
         }
 
         /// <summary>
@@ -303,29 +301,29 @@ namespace Syberex.Droid.Platform
         /// </summary>
         private int GetSystemDownStatus(long refId)
         {
-            Android.App.DownloadManager.Query ImageDownloadQuery = new Android.App.DownloadManager.Query();
-            ImageDownloadQuery.SetFilterById(refId);
+            Android.App.DownloadManager.Query query = new Android.App.DownloadManager.Query();
+            query.SetFilterById(refId);
 
-            var dq = _systemDownloadManager.InvokeQuery(ImageDownloadQuery);
+            var cursor = _systemDownloadManager.InvokeQuery(query);
 
-            if ((dq != null) && dq.MoveToFirst())
+            if ((cursor != null) && cursor.MoveToFirst())
             {
-                var statusColumnIndex = dq.GetColumnIndex(Android.App.DownloadManager.ColumnStatus);
-                var status = dq.GetInt(statusColumnIndex);
-                dq.Close();
+                var statusColumnIndex = cursor.GetColumnIndex(Android.App.DownloadManager.ColumnStatus);
+                var status = cursor.GetInt(statusColumnIndex);
+                cursor.Close();
                 return status;
             }
 
-            dq?.Close();
+            cursor?.Close();
             return -1;
         }
 
         private ICursor CreateDownloadQuery(long refId)
         {
-            Android.App.DownloadManager.Query ImageDownloadQuery = new Android.App.DownloadManager.Query();
-            ImageDownloadQuery.SetFilterById(refId);
+            Android.App.DownloadManager.Query query = new Android.App.DownloadManager.Query();
+            query.SetFilterById(refId);
 
-            return _systemDownloadManager.InvokeQuery(ImageDownloadQuery);
+            return _systemDownloadManager.InvokeQuery(query);
         }
     }
 }

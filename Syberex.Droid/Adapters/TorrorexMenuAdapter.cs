@@ -35,10 +35,10 @@ namespace Syberex.Droid.Adapters
             // Below API 21 the icon on title rows is tinted grey in code; SrcIn keeps the
             // drawable's shape and replaces its colour. A missing MenuIcon view or drawable skips
             // the tint.
-            if (viewType == 1 && (int)Build.VERSION.SdkInt < 21)
+            if (viewType == 1 && Build.VERSION.SdkInt < BuildVersionCodes.Lollipop)
             {
-                ImageView iconUri = v.FindViewById<ImageView>(Resource.Id.MenuIcon);
-                iconUri?.Drawable?.SetColorFilter(Color.ParseColor("#727272"), PorterDuff.Mode.SrcIn);
+                ImageView icon = v.FindViewById<ImageView>(Resource.Id.MenuIcon);
+                icon?.Drawable?.SetColorFilter(Color.ParseColor("#727272"), PorterDuff.Mode.SrcIn);
             }
             
             return v;

@@ -253,7 +253,7 @@ namespace Syberex.Droid.Services
             // Layout direction is only consulted from API 17. In RTL the buttons are added in
             // reverse, forward first, so the row reads rewind, play/pause, forward visually in
             // both directions.
-            if ((int)Build.VERSION.SdkInt >= 17)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.JellyBeanMr1)
             {
                 if (MainApplication.InitialLayoutDirection == global::Android.Views.LayoutDirection.Rtl)
                 {

@@ -52,8 +52,7 @@ namespace Syberex.Droid.Platform
 
         public async Task EnqueueAsync(DownloadRequest request)
         {
-            var toDownlaod = CreateNewDownloadObject(request);
-            await EnqueueAsync(toDownlaod);
+            await EnqueueAsync(CreateNewDownloadObject(request));
         }
 
         private Download CreateNewDownloadObject(DownloadRequest request)
@@ -77,8 +76,6 @@ namespace Syberex.Droid.Platform
 
         private async Task EnqueueAsync(Download toDownlaod)
         {
-            var path = FileHelper.GetAudioDownloadsPath();
-
             var localFilePath = FileHelper.GetLocalFileFullPath(toDownlaod.MadahiId.ToString());
             // A file already on disk for this MadahiId counts as done, so it is marked Completed
             // without asking the system downloader.
@@ -108,8 +105,7 @@ namespace Syberex.Droid.Platform
 
         private void PublishStatusChangedMessage(int downloadId, long refId, DownloadStatus newStatus, string reason)
         {
-            var message = new DownloadStatusChangedMessage(this, downloadId, newStatus, refId, reason);
-            _messenger.Publish(message);
+            _messenger.Publish(new DownloadStatusChangedMessage(this, downloadId, newStatus, refId, reason));
         }
 
         public async Task SyncDownloadAsync(long referenceId)
@@ -117,11 +113,11 @@ namespace Syberex.Droid.Platform
             var query = new Android.App.DownloadManager.Query();
             query.SetFilterById(referenceId);
 
-            ICursor c = _systemDownloadManager.InvokeQuery(query);
-            if (c.MoveToFirst())
+            ICursor cursor = _systemDownloadManager.InvokeQuery(query);
+            if (cursor.MoveToFirst())
             {
-                int status = c.GetInt(c.GetColumnIndex(Android.App.DownloadManager.ColumnStatus));
-                c.Close();
+                int status = cursor.GetInt(cursor.GetColumnIndex(Android.App.DownloadManager.ColumnStatus));
+                cursor.Close();
 
                 switch (status)
                 {
@@ -151,7 +147,7 @@ namespace Syberex.Droid.Platform
                 await StartNewFromQueueIfNeededAsync();
             }
             else
-                c.Close();
+                cursor.Close();
         }
 
         public async Task<DownloadStatus> GetDownloadStatusAsync(int id)
@@ -274,9 +270,7 @@ namespace Syberex.Droid.Platform
         public async Task<Download> GetRunningDownloadAsync()
         {
             // A paused download still counts as the current one when nothing is running.
-            var download = await _dataService.GetRunningDownloadAsync() ?? await _dataService.GetPausedDownloadAsync();
-
-            return download;
+            return await _dataService.GetRunningDownloadAsync() ?? await _dataService.GetPausedDownloadAsync();
         }
         /// <summary>
         /// Returns the system downloader's reason code for the reference id, or -1 when the query
@@ -286,15 +280,15 @@ namespace Syberex.Droid.Platform
         {
             var query = new Android.App.DownloadManager.Query();
             query.SetFilterById(refId);
-            ICursor c = _systemDownloadManager.InvokeQuery(query);
-            if (c != null && c.MoveToFirst())
+            ICursor cursor = _systemDownloadManager.InvokeQuery(query);
+            if (cursor != null && cursor.MoveToFirst())
             {
-                var reasonIndex = c.GetColumnIndex(Android.App.DownloadManager.ColumnReason);
-                var reason = c.GetInt(reasonIndex);
-                c.Close();
+                var reasonIndex = cursor.GetColumnIndex(Android.App.DownloadManager.ColumnReason);
+                var reason = cursor.GetInt(reasonIndex);
+                cursor.Close();
                 return reason;
             }
-            c?.Close();
+            cursor?.Close();
             return -1;
         }
         private async Task StartNewFromQueueIfNeededAsync()
@@ -317,9 +311,7 @@ namespace Syberex.Droid.Platform
 
         public async Task<IEnumerable<Download>> GetPendingDownloadsAsync()
         {
-            var inqueue = await _dataService.GetAllWithStatusAsync(DownloadStatus.Pending);
-
-            return inqueue;
+            return await _dataService.GetAllWithStatusAsync(DownloadStatus.Pending);
         }
     }
 }

@@ -29,14 +29,12 @@ namespace Syberex.Droid.Views
             // Opens on the second page (index 1) without a scroll animation; the tabs are wired
             // first, so they follow.
             viewPager.SetCurrentItem(1, false);
-            var toolbar = FindViewById<Toolbar>(Resource.Id.ab_toolbar);
 
             SupportActionBar.Title = ViewModel.VersionComment;
         }
         protected override void OnViewModelSet()
         {
             base.OnViewModelSet();
-            var toolbar = FindViewById<Toolbar>(Resource.Id.ab_toolbar);
             if (SupportActionBar != null)
             {
                 SupportActionBar.Title = ViewModel.VersionComment;

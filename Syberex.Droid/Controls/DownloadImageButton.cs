@@ -64,8 +64,7 @@ namespace Syberex.Droid.Controls
                     SetImageWithTint(Context.Resources.GetDrawable(Resource.Drawable.paused_arrow), Color.Green);
                     break;
                 case DownloadStatus.Pending:
-                    var drawable = Context.Resources.GetDrawable(Resource.Drawable.material_pausing_1);
-                    SetImageWithTint(drawable, Color.Green);
+                    SetImageWithTint(Context.Resources.GetDrawable(Resource.Drawable.material_pausing_1), Color.Green);
                     break;
                 case DownloadStatus.Running:
                     SetImageWithTint(Context.Resources.GetDrawable(Resource.Drawable.pull_2_pause), Color.LightGreen);
@@ -86,10 +85,10 @@ namespace Syberex.Droid.Controls
             SetImageDrawable(drawable);
             // Animated drawables are started by hand only on API 21 and above, and only if not
             // already running.
-            if ((int) Build.VERSION.SdkInt >= 21
-                && drawable is AnimationDrawable
-                && !((AnimationDrawable) drawable).IsRunning)
-                ((AnimationDrawable) drawable).Start();
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop
+                && drawable is AnimationDrawable animation
+                && !animation.IsRunning)
+                animation.Start();
         }
         private void Init()
         {

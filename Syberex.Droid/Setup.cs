@@ -29,14 +29,11 @@ using System.Threading.Tasks;
 using MvvmCross.Plugins.Sqlite.Droid;
 using Peltetix.Plugins.Dialogs.Droid.Impls;
 using Syberex.Droid.Platform;
-using Androidverse = Android.Support.V7.Widget.Toolbar;
-using Persianverse = Peltetix.Droid.Persian.Controls.PToolbar;
-using Persianverse2 =Peltetix.Droid.Persian.Controls.PTextView;
-using Crossverse = Peltetix.Cross.Droid.Controls.IcImageView;
-using Crossverse2 = Peltetix.Cross.Droid.Controls.IcExtendedImageView;
-using Androidverse2= Android.Support.Design.Widget;
-using MvvmCrossverse = MvvmCross.Droid.Support.V7.RecyclerView;
-using Cardverse = Android.Support.V7.Widget.CardView;
+using SupportToolbar = Android.Support.V7.Widget.Toolbar;
+using PersianToolbar = Peltetix.Droid.Persian.Controls.PToolbar;
+using PersianTextView =Peltetix.Droid.Persian.Controls.PTextView;
+using CrossImageView = Peltetix.Cross.Droid.Controls.IcImageView;
+using SupportCardView = Android.Support.V7.Widget.CardView;
 using Torrorex.Shared.Enums;
 using Akavache;
 using Peltetix.Plugin.VersionManager.Core;
@@ -166,16 +163,16 @@ namespace Syberex.Droid
                 // The cast assumes the base returns a List; if it returned another collection type
                 // this would throw.
                 var list = (List<Assembly>)base.AndroidViewAssemblies;
-                list.Add(typeof(Androidverse).Assembly);
-                list.Add(typeof(Persianverse).Assembly);
-                list.Add(typeof(Persianverse2).Assembly);
-                list.Add(typeof(Crossverse).Assembly);
+                list.Add(typeof(SupportToolbar).Assembly);
+                list.Add(typeof(PersianToolbar).Assembly);
+                list.Add(typeof(PersianTextView).Assembly);
+                list.Add(typeof(CrossImageView).Assembly);
                 list.Add(typeof(DrawerLayout).Assembly);
                 list.Add(typeof(FloatingActionButton).Assembly);
                 list.Add(typeof(MvxRecyclerView).Assembly);
-                list.Add(typeof(Cardverse).Assembly);
+                list.Add(typeof(SupportCardView).Assembly);
                 // The toolbar assembly is added a second time; the list keeps duplicates.
-                list.Add(typeof(Androidverse).Assembly);
+                list.Add(typeof(SupportToolbar).Assembly);
                 return list;
             }
         }
@@ -215,7 +212,7 @@ namespace Syberex.Droid
         {
             // Status bar drawing flags exist only from API 21 on, so older devices keep the
             // theme's default.
-            if ((int)Build.VERSION.SdkInt >= 21)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
             {
                 Window.ClearFlags(WindowManagerFlags.TranslucentStatus);
                 Window.AddFlags(WindowManagerFlags.DrawsSystemBarBackgrounds);
@@ -265,7 +262,6 @@ namespace Syberex.Droid
 
         protected override void SetValueImpl(object target, object value)
         {
-            var madahThumbnail = target as MadahThumbnail;
         }
 
 
@@ -273,30 +269,29 @@ namespace Syberex.Droid
         {
             if (_target != null)
             {
-                _target.TextChanged += _target_ImageChanged;
+                _target.TextChanged += _target_TextChanged;
             }
         }
 
         /// <summary>
         /// Waits 800 ms after a text change before reading the background colour.
         /// </summary>
-        private async void _target_ImageChanged(object sender, EventArgs e)
+        private async void _target_TextChanged(object sender, EventArgs e)
         {
             await Task.Delay(800);
-            string s = string.Empty;
-            if (_target?.Background is ColorDrawable)
+            string hexColor = string.Empty;
+            if (_target?.Background is ColorDrawable colorDrawable)
             {
-                var colorDrawable = (ColorDrawable)_target.Background;
-                var c = colorDrawable.Color;
+                var color = colorDrawable.Color;
                 // ToHexString of an ARGB int drops leading zeros, so it is padded to eight digits;
                 // dropping two leaves RRGGBB, e.g. ff336699 becomes 336699.
-                s = Integer.ToHexString(c).PadLeft(8, '0').Substring(2);
+                hexColor = Integer.ToHexString(color).PadLeft(8, '0').Substring(2);
 
             }
             else
-                s= string.Empty;
+                hexColor= string.Empty;
            // An empty string is sent when there is no background, or it is not a colour.
-           FireValueChanged(s);
+           FireValueChanged(hexColor);
         }
 
         protected override void Dispose(bool isDisposing)
@@ -305,7 +300,7 @@ namespace Syberex.Droid
             // The handler is detached so the view no longer calls into a disposed binding.
             if (_target != null)
             {
-                _target.TextChanged -= _target_ImageChanged;
+                _target.TextChanged -= _target_TextChanged;
             }
         }
     }

@@ -80,7 +80,6 @@ namespace Syberex.Droid.Controls
 
         private void SetImage(string imageName,bool locked)
         {
-            var metrics = Context.Resources.DisplayMetrics;
 			
 		    var maxSize = GetMaxImageSize();
 			// A max size of zero means no cap; otherwise the width is capped, for example min(900,

@@ -60,8 +60,8 @@ namespace Syberex.Droid
             //handle show bazaar actions (app rating / publisher apps)
             if (hint as ShowDroidBazarRateHint != null)
             {
-                var hint2 = hint as ShowDroidBazarRateHint;
-                switch (hint2.Action)
+                var bazaarHint = hint as ShowDroidBazarRateHint;
+                switch (bazaarHint.Action)
                 {
                     // The store is pinned with SetPackage, so when that app is not installed
                     // StartActivity throws and the catch shows the error dialog instead.

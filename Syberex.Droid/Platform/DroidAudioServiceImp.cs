@@ -164,9 +164,8 @@ namespace Syberex.Droid.Platform
                 var serviceIntent = new Intent(_context, typeof(MediaService));
                 var bundle = track.ToBundle();
                 serviceIntent.PutExtra("AudioTrack", bundle);
-                // The extra key spelling must match what MediaService reads, so keep it as is.
-                serviceIntent.PutExtra("PlaingIntialOffset", InitialSeekValue);
-                serviceIntent.SetAction("net.selneto.syberex.action.PLAY");
+                serviceIntent.PutExtra(MediaService.PlaingIntialOffsetExtraKey, InitialSeekValue);
+                serviceIntent.SetAction(MediaService.ActionPlay);
                 _context.StartService(serviceIntent);
 
             }, TaskScheduler.FromCurrentSynchronizationContext());
@@ -185,11 +184,11 @@ namespace Syberex.Droid.Platform
             // must be set, or this throws.
             if (CurrentTrack.CurrentState == AudioTrackState.Playing)
             {
-                intent.SetAction("net.selneto.syberex.action.PAUSE");
+                intent.SetAction(MediaService.ActionPause);
             }
             else if (CurrentTrack.CurrentState == AudioTrackState.Paused)
             {
-                intent.SetAction("net.selneto.syberex.action.RESUME");
+                intent.SetAction(MediaService.ActionResume);
             }
 
             _context.StartService(intent);
@@ -198,7 +197,7 @@ namespace Syberex.Droid.Platform
         public override void Stop()
         {
             Intent intent = new Intent(_context, typeof(MediaService));
-            intent.SetAction("net.selneto.syberex.action.STOP");
+            intent.SetAction(MediaService.ActionStop);
             // CurrentTrack is cleared before the stop intent is sent, so status updates arriving
             // afterward skip the track.
             CurrentTrack = null;
@@ -208,14 +207,14 @@ namespace Syberex.Droid.Platform
         public override void Forward()
         {
             Intent intent = new Intent(_context, typeof(MediaService));
-            intent.SetAction("net.selneto.syberex.action.FORWARD");
+            intent.SetAction(MediaService.ActionForward);
             _context.StartService(intent);
         }
 
         public override void Rewind()
         {
             Intent intent = new Intent(_context, typeof(MediaService));
-            intent.SetAction("net.selneto.syberex.action.REWIND");
+            intent.SetAction(MediaService.ActionRewind);
             _context.StartService(intent);
         }
     }
