@@ -271,9 +271,9 @@ namespace Syberex.Core.ViewModels
 
         private async Task ShowNotPurchasedAlert()
         {
-            var result1 = await DialogService.ShowConfirmDialog("محدودیت در نسخه رایگان", "جهت \u200Dرفع محدودیت تعداد دفعات پخش و دانلود در نسخه رایگان، برنامه را به نسخه کامل ارتقاء دهید.", new ConfirmConfig { PositiveText = "ارتقاء به نسخه کامل", NegativeText = "انصراف" });
+            var response = await DialogService.ShowConfirmDialog("محدودیت در نسخه رایگان", "جهت \u200Dرفع محدودیت تعداد دفعات پخش و دانلود در نسخه رایگان، برنامه را به نسخه کامل ارتقاء دهید.", new ConfirmConfig { PositiveText = "ارتقاء به نسخه کامل", NegativeText = "انصراف" });
 
-            if (result1.SelectedAction == Peltetix.Plugins.Dialogs.Core.Enums.DialogActions.Positive)
+            if (response.SelectedAction == Peltetix.Plugins.Dialogs.Core.Enums.DialogActions.Positive)
                 ShowViewModel<BillingViewModel>();
         }
 
