@@ -263,7 +263,8 @@ namespace Zakeran.Tests
             Assert.Contains("[apv_title_txt] شب پنجم میلاد 35", Play(0));
             Do("tap apv_close_btn");
             Do("hold recyclerView 0", "حذف فایل دانلود شده");
-            Assert.Equal(0, Items(Do("tap btn_positive")));
+            Do("tap btn_positive");
+            Assert.True(Soon(() => Items(Screen()) == 0), "the removed download stayed in the list");
         }
 
         [Fact]
@@ -286,8 +287,8 @@ namespace Zakeran.Tests
             Do("tap btn_clear", "آیا تاریخچه مشاهدات به طور کامل پاک شود");
             Assert.Contains("[content_title]", Do("tap btn_negative"));
             Do("tap btn_clear", "[btn_positive]");
-            var cleared = Do("tap btn_positive", "(disabled)");
-            Assert.Equal(0, Items(cleared));
+            Do("tap btn_positive", "(disabled)");
+            Assert.True(Soon(() => Items(Screen()) == 0), "the history was not cleared");
         }
 
         private string SmsCode() => TestServer.Store.SentSms.Last().Item2.Split(' ').Last();
