@@ -249,7 +249,7 @@ namespace Zakeran.Tests
             Do("tap apv_download_btn");
             Do("tap apv_close_btn");
 
-            var queue = Menu(7, "[download_title]");
+            var queue = Menu(7, "[download_status] در حال دانلود");
             Assert.Contains("[download_title] شب پنجم میلاد 35 | [download_status] در حال دانلود | [download_progress] %", queue);
             Assert.Contains("[download_title] شب چهارم فاطمیه 34 | [download_status] انتظار | [download_progress] %0", queue);
             var pending = queue.Split('\n').Last(l => l.Contains("انتظار")).Trim().Split(' ')[0].TrimStart('#');
